@@ -1,0 +1,38 @@
+namespace Ixvetra
+{
+    public class AddComplexCommand : Command
+    {
+        private string name, referent;
+        private byte[] picture;
+        private OrgComplex complex;
+
+        public OrgComplex Complex { get { return complex; } }
+
+        public AddComplexCommand(string name, string referent, byte[] picture)
+        {
+            this.name = name;
+            this.referent = referent;
+            this.picture = picture;
+        }
+
+        public override string Text { get { return "Add complex '" + name + "'"; } }
+
+        /// <summary>
+        /// On failure complex becomes null and the command stays not done, so Undo is never reached
+        /// with a null complex.
+        /// </summary>
+        public override bool DoOperation()
+        {
+            this.complex = Mediator.AddComplex(name, referent, picture);
+            return complex != null;
+        }
+
+        /// <summary>
+        /// Removes the same instance Do created.
+        /// </summary>
+        public override bool UndoOperation()
+        {
+            return Mediator.RemoveComplex(complex);
+        }
+    }
+}

@@ -1,0 +1,344 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Postfuse;
+
+namespace Ixvetra
+{
+    /// <summary>
+    /// Represents a navigator that goes through a sequence of complexes.
+    /// </summary>
+    public abstract class ClauseNavigator
+    {
+        #region Separator constants
+
+        /// <summary>
+        /// Open separator that divides box from stub/metastub.
+        /// </summary>
+        protected const char OpenSeparator = '(';
+
+        /// <summary>
+        /// Closse separator that divides box from stub/metastub.
+        /// </summary>
+        protected const char CloseSeparator = ')';
+
+        /// <summary>
+        /// All separators used in clauses.
+        /// </summary>
+        protected static char[] Separators = new char[] { OpenSeparator, CloseSeparator };
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Gets or sets clause that navigator uses to prepare lists.
+        /// </summary>
+        public abstract string Clause { get; set; }
+
+        #endregion
+
+        #region CSCL methods
+
+        /// <summary>
+        /// Returns navigator object by specified clause.
+        /// </summary>
+        public static ClauseNavigator Create(string clause)
+        {
+            // Any "(" followed later by ")" makes the clause a link clause. Everything else is
+            // read as a complex clause.
+            if (IsLinkFormat(clause))
+                return new LinkClauseNavigator(clause);
+            return new ComplexClauseNavigator(clause);
+        }
+
+        /// <summary>
+        /// Returns true if specified clause used format of links.
+        /// </summary>
+        public static bool IsLinkFormat(string clause)
+        {
+            int oi = clause.IndexOf(OpenSeparator);
+            if (oi == -1) return false;
+            // The close separator is searched only after the open one, so ")x(" is not a link
+            // format.
+            int ci = clause.IndexOf(CloseSeparator, oi + 1);
+            if (ci == -1) return false;
+            return true;
+        }
+        #endregion
+
+        #region General CSCL methods
+
+        /// <summary>
+        /// Correces specified clause and (or) complex.    
+        /// </summary>
+        protected static bool Synchronize(OrgModel model, ref string c, ref OrgComplex complex)
+        {
+            // An already-resolved complex wins, and the clause is left untouched.
+            if (complex != null) return false;
+            if (Wildcard.IsMask(c)) return true;
+            complex = model.FindComplex(c);
+            if (complex != null) return false;
+            c = '*' + c + '*';
+            return true;
+        }
+
+        #endregion
+
+        #region Abstract methods
+
+        /// <summary>
+        /// Returns a list of navigators that contains variants of base navigator.
+        /// </summary>
+        /// <param name="model">Model to be used as source in navigating.</param>
+        /// <param name="count">Count of results.</param>
+        public abstract List<ClauseNavigator> Navigate(OrgModel model, int count);
+
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Prepares a new instance of the ClauseNavigator
+        /// used by derived classes.
+        /// </summary>
+        protected ClauseNavigator() { }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Represents a navigator for complexes.
+    /// </summary>
+    public class ComplexClauseNavigator : ClauseNavigator
+    {
+        #region Data
+
+        /// <summary>
+        /// String for complex.
+        /// </summary>
+        string c;
+
+        /// <summary>
+        /// Complex as object.
+        /// </summary>
+        OrgComplex complex;
+
+        /// <summary>
+        /// Associated link.
+        /// </summary>
+        OrgLink link;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Gets or sets complex string.
+        /// </summary>
+        public string C
+        {
+            get { return this.c; }
+            set { this.c = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets complex.
+        /// </summary>
+        public OrgComplex Complex
+        {
+            get { return this.complex; }
+            set { this.complex = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets link owning the complex.
+        /// </summary>
+        public OrgLink Link
+        {
+            get { return this.link; }
+            set { this.link = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets clause this navigator uses.
+        /// </summary>
+        public override string Clause
+        {
+            get
+            {
+                return c;
+            }
+            set
+            {
+                Parse(value);
+            }
+        }
+
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Prepares a new instance of the ComplexClauseNavigator class.
+        /// </summary>
+        public ComplexClauseNavigator(string clause)
+        {
+            Parse(clause);
+        }
+
+        /// <summary>
+        /// Prepares a new instance of the ComplexClauseNavigator class
+        /// by specified complex.
+        /// </summary>
+        public ComplexClauseNavigator(OrgComplex complex)
+        {
+            this.complex = complex;
+            this.c = complex.Name;
+        }
+
+        /// <summary>
+        /// Prepares a new instance of the ComplexClauseNavigator class
+        /// by specified complex and link that references the complex.
+        /// </summary>
+        public ComplexClauseNavigator(OrgComplex complex, OrgLink link)
+        {
+            this.complex = complex;
+            this.c = complex.Name;
+            this.link = link;
+        }
+
+        #endregion
+
+        #region Methods
+        /// <summary>
+        /// Parses specified clause.
+        /// </summary>
+        void Parse(string clause)
+        {
+            // Only the text before the first separator is kept. For "dog (has)" c becomes "dog".
+            int si = clause.IndexOfAny(Separators);
+            if (si != -1)
+                c = clause.Substring(0, si).Trim();
+            else
+                c = clause.Trim();
+            //no need to check CloseSeparator index here
+        }
+
+        /// <summary>
+        /// Returns list that contains navigators socked up by current clause.
+        /// </summary>
+        public override List<ClauseNavigator> Navigate(OrgModel model, int count)
+        {
+            List<ClauseNavigator> list = new List<ClauseNavigator>();
+            // Synchronize may rewrite c and set complex, so a later Navigate call takes the
+            // resolved branch.
+            bool sync = ClauseNavigator.Synchronize(model, ref c, ref complex);
+            if (sync)
+            {
+                foreach (OrgComplex i in model.FindComplexes(c, count))
+                    list.Add(new ComplexClauseNavigator(i));
+            }
+            else
+            {
+                //enters
+                if (model.HasIngress(complex))
+                    list.Add(new LinkClauseNavigator(string.Empty, complex, string.Empty));
+
+                //actors
+                model.FindActorIngresses(complex).ForEach(i
+                    => list.Add(new LinkClauseNavigator(complex, i, string.Empty)));
+                //resistors
+                model.FindResistorIngresses(complex).ForEach(i
+                    => list.Add(new LinkClauseNavigator(string.Empty, i, complex)));
+            }
+            return list;
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Represents a control that is connected to an object source that can be changed.
+    /// </summary>
+    public class DynamicSourceComboBox : ComboBox
+    {
+        #region Properties
+
+        /// <summary>
+        /// Gets or sest function to dynamically change the objects source.
+        /// </summary>
+        public GetDynamicSourceHandler GetDynamicSource
+        {
+            get;
+            set;
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Returns true if the DataSource has no objects.
+        /// </summary>
+        bool IsEmptySource()
+        {
+            IList list = this.DataSource as IList;
+            if (list == null) return true;
+            // A DataSource that is not an IList counts as empty.
+            return !(list.Count > 0);
+        }
+
+        /// <summary>
+        /// Invokes creation of a list and replaces the DataSource by the list.
+        /// </summary>
+        void UpdateSource()
+        {
+            if (GetDynamicSource != null)
+            {
+                // Replacing DataSource resets the text and selection, so both are saved first and
+                // restored afterward. SelectionLength is set before SelectionStart.
+                string text = this.Text;
+                int ss = this.SelectionStart;
+                int sl = this.SelectionLength;
+                IList list = GetDynamicSource(this, this.Text);
+                this.DataSource = list;
+                this.Text = text;
+                this.SelectionLength = sl;
+                this.SelectionStart = ss;
+                // The list drops down only when there are matches, so an empty or null list hides
+                // it.
+                this.DroppedDown = list != null && list.Count > 0;
+                Mediator.MainForm.Cursor = Cursors.Default;
+            }
+        }
+
+
+        #endregion
+
+        #region Event handling
+
+        /// <summary>
+        /// Typing rebuilds the source before the base event runs, so handlers see the new list.
+        /// </summary>
+        protected override void OnTextUpdate(EventArgs e)
+        {
+            UpdateSource();
+            base.OnTextUpdate(e);
+        }
+
+        /// <summary>
+        /// The source is also rebuilt when the box is shown or hidden, so it never opens with a
+        /// stale list.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            UpdateSource();
+            base.OnVisibleChanged(e);
+        }
+
+        #endregion
+    }
+
+}
