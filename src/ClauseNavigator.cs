@@ -260,6 +260,11 @@ namespace Ixvetra
     }
 
     /// <summary>
+    /// Returns the objects that a DynamicSourceComboBox offers for the given text.
+    /// </summary>
+    public delegate IList GetDynamicSourceHandler(object sender, string text);
+
+    /// <summary>
     /// Represents a control that is connected to an object source that can be changed.
     /// </summary>
     public class DynamicSourceComboBox : ComboBox

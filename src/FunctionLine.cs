@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 namespace Ixvetra
 {
+	public delegate void FunctionEventHandler();
+
 	public class FunctionEventArgs : EventArgs
 	{
 		public int Index { get; set; }

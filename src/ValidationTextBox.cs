@@ -4,6 +4,8 @@ using System.Drawing;
 
 namespace Ixvetra
 {
+    public delegate bool ValidateTextHandler(object sender, string text);
+
     /// <summary>
     /// A text box that shows whether its text passes the ValidateText delegate by changing its
     /// colours.
