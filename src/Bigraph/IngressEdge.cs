@@ -24,6 +24,19 @@ namespace Ixvetra.Bigraph
 
 
 
+		/// <summary>
+		/// The ingress and direction as a new arrow, so changing it leaves the edge as it is.
+		/// </summary>
+		public OrgArrow Arrow
+		{
+			get
+			{
+				return new OrgArrow(Ingress, IsForward);
+			}
+		}
+
+
+
 		public bool Selected
 		{
 			get;
@@ -180,6 +193,14 @@ namespace Ixvetra.Bigraph
 		{
 			Ingress= ingress;
 			IsForward= isForward;
+		}
+		
+		/// <summary>
+		/// The edge joining the two nodes, either way round, that carries the ingress; null if none.
+		/// </summary>
+		public static IngressEdge Find(GraphView view, GraphNode node1, GraphNode node2, OrgComplex ingress)
+		{
+			return view.Items.Find<IngressEdge>(delegate(IngressEdge i) { return i.Ingress == ingress && (i.Node1 == node1 && i.Node2 == node2 || i.Node1 == node2 && i.Node2 == node1); });
 		}
 		
 		public override string ToString()

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using Postfuse;
+using Ixvetra.Bigraph;
 
 namespace Ixvetra.Monograph
 {

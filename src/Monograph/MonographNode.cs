@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Postfuse;
+using Ixvetra.Bigraph;
 
 namespace Ixvetra.Monograph
 {
