@@ -219,8 +219,19 @@ public AstNonTerminal TemplateGroup { get; set; }
 		}
 	}
 
+	/// <summary>
+	/// An identifier starts a Call only when "(" follows it, past an optional blank; otherwise
+	/// it starts a Value.
+	/// </summary>
+	bool IsCall() {
+		scanner.ResetPeek();
+		Token next = scanner.Peek();
+		if (next.kind == 4) next = scanner.Peek();
+		return next.kind == 7;
+	}
+
 	void Statement(AstNonTerminal u) {
-		if (la.kind == 1) {
+		if (la.kind == 1 && IsCall()) {
 			Call(u);
 		} else if (la.kind == 1 || la.kind == 2) {
 			Value(u);
@@ -238,7 +249,7 @@ public AstNonTerminal TemplateGroup { get; set; }
 	}
 
 	void LocalText(AstNonTerminal u) {
-		AstNonTerminal t = u.AddNonTerminal("LocalText"); 
+		AstNonTerminal t = u.AddNonTerminal("TextStatements"); 
 		while (StartOf(2)) {
 			Statement(t);
 		}
