@@ -247,7 +247,6 @@ namespace Ixvetra
 				if (function != null)
 					function.Call();
 				e.Handled = true;
-				e.SuppressKeyPress = true;
 			}
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Text;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Postfuse;
@@ -276,6 +277,12 @@ namespace Ixvetra
         /// </summary>
         private void CmdViewLinks()
         {
+            var row = gridView.CurrentRow as DataGridViewComplexRow;
+            if (row == null)
+            {
+                return;
+            }
+            LinkBox.Show(row.Complex);
         }
 
         /// <summary>
@@ -283,6 +290,12 @@ namespace Ixvetra
         /// </summary>
         private void CmdEditReferent()
         {
+            var row = gridView.CurrentRow as DataGridViewComplexRow;
+            if (row == null)
+            {
+                return;
+            }
+            ReferentBox.Show(row.Complex);
         }
 
         /// <summary>
@@ -290,6 +303,15 @@ namespace Ixvetra
         /// </summary>
         private void CmdRemove()
         {
+            var cell = gridView.CurrentCell;
+            if (cell == null)
+            {
+                return;
+            }
+            // Empties the cell as an edit would, so the same handlers unlink its items.
+            gridView_CellBeginEdit(gridView, new DataGridViewCellCancelEventArgs(cell.ColumnIndex, cell.RowIndex));
+            cell.Value = new OrgComplexCollection();
+            gridView_CellEndEdit(gridView, new DataGridViewCellEventArgs(cell.ColumnIndex, cell.RowIndex));
         }
 
         /// <summary>
@@ -304,6 +326,15 @@ namespace Ixvetra
         /// </summary>
         private void CmdDelete()
         {
+            var row = gridView.CurrentRow as DataGridViewComplexRow;
+            if (row == null)
+            {
+                return;
+            }
+            if (Mediator.Confirm("Delete complex with all links?"))
+            {
+                Mediator.DeleteComplex(row.Complex);
+            }
         }
 
         /// <summary>
@@ -311,6 +342,12 @@ namespace Ixvetra
         /// </summary>
         private void CmdSendSelectComplex()
 		{
+            var row = gridView.CurrentRow as DataGridViewComplexRow;
+            if (row == null)
+            {
+                return;
+            }
+            Mediator.ShowComplex(this, row.Complex);
 		}
 
         /// <summary>
@@ -318,6 +355,17 @@ namespace Ixvetra
         /// </summary>
         private void CmdCopyClipboard()
         {
+            var collection = gridView.CurrentCell == null ? null : gridView.CurrentCell.Value as OrgComplexCollection;
+            if (collection == null)
+            {
+                return;
+            }
+            var sb = new StringBuilder();
+            foreach (var complex in collection)
+            {
+                sb.AppendLine(complex.Name);
+            }
+            Clipboard.SetText(sb.ToString());
         }
 
         /// <summary>
