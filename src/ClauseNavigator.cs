@@ -260,6 +260,211 @@ namespace Ixvetra
     }
 
     /// <summary>
+    /// Represents a navigator for link clauses "A (N) R".
+    /// </summary>
+    public class LinkClauseNavigator : ClauseNavigator
+    {
+        #region Data
+
+        /// <summary>
+        /// Strings for actor, ingress and resistor.
+        /// </summary>
+        string a, n, r;
+
+        /// <summary>
+        /// Actor, ingress and resistor as objects.
+        /// </summary>
+        OrgComplex actor, ingress, resistor;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Gets actor string.
+        /// </summary>
+        public string A
+        {
+            get { return this.a; }
+        }
+
+        /// <summary>
+        /// Gets ingress string.
+        /// </summary>
+        public string N
+        {
+            get { return this.n; }
+        }
+
+        /// <summary>
+        /// Gets resistor string.
+        /// </summary>
+        public string R
+        {
+            get { return this.r; }
+        }
+
+        /// <summary>
+        /// Gets actor.
+        /// </summary>
+        public OrgComplex Actor
+        {
+            get { return this.actor; }
+        }
+
+        /// <summary>
+        /// Gets ingress.
+        /// </summary>
+        public OrgComplex Ingress
+        {
+            get { return this.ingress; }
+        }
+
+        /// <summary>
+        /// Gets resistor.
+        /// </summary>
+        public OrgComplex Resistor
+        {
+            get { return this.resistor; }
+        }
+
+        /// <summary>
+        /// Returns true if exactly two of the three complexes are set.
+        /// </summary>
+        public bool IsHalf
+        {
+            get { return new OrgLink(actor, ingress, resistor).IsHalf; }
+        }
+
+        /// <summary>
+        /// Gets or sets clause this navigator uses.
+        /// </summary>
+        public override string Clause
+        {
+            get
+            {
+                return (PartName(actor, a) + " " + OpenSeparator + PartName(ingress, n) + CloseSeparator + " " + PartName(resistor, r)).Trim();
+            }
+            set
+            {
+                Parse(value);
+            }
+        }
+
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Prepares a new instance of the LinkClauseNavigator class.
+        /// </summary>
+        public LinkClauseNavigator(string clause)
+        {
+            Parse(clause);
+        }
+
+        /// <summary>
+        /// Prepares a new instance of the LinkClauseNavigator class by specified ingress.
+        /// </summary>
+        public LinkClauseNavigator(string actor, OrgComplex ingress, string resistor)
+            : this(null, actor, ingress, null, resistor) { }
+
+        /// <summary>
+        /// Prepares a new instance of the LinkClauseNavigator class by actor and ingress.
+        /// </summary>
+        public LinkClauseNavigator(OrgComplex actor, OrgComplex ingress, string resistor)
+            : this(actor, actor.Name, ingress, null, resistor) { }
+
+        /// <summary>
+        /// Prepares a new instance of the LinkClauseNavigator class by ingress and resistor.
+        /// </summary>
+        public LinkClauseNavigator(string actor, OrgComplex ingress, OrgComplex resistor)
+            : this(null, actor, ingress, resistor, resistor.Name) { }
+
+        /// <summary>
+        /// Prepares a new instance of the LinkClauseNavigator class by all parts.
+        /// </summary>
+        LinkClauseNavigator(OrgComplex actor, string a, OrgComplex ingress, OrgComplex resistor, string r)
+        {
+            this.actor = actor;
+            this.a = a;
+            this.ingress = ingress;
+            this.n = ingress.Name;
+            this.resistor = resistor;
+            this.r = r;
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Returns name of the complex if it is set, otherwise the string.
+        /// </summary>
+        static string PartName(OrgComplex complex, string s)
+        {
+            return complex != null ? complex.Name : s;
+        }
+
+        /// <summary>
+        /// Parses specified clause.
+        /// </summary>
+        void Parse(string clause)
+        {
+            actor = ingress = resistor = null;
+            // "dog (has) bone": a is before "(", n between "(" and ")", r after ")".
+            int oi = clause.IndexOf(OpenSeparator);
+            int ci = oi == -1 ? -1 : clause.IndexOf(CloseSeparator, oi + 1);
+            a = (oi == -1 ? clause : clause.Substring(0, oi)).Trim();
+            n = oi == -1 ? string.Empty : (ci == -1 ? clause.Substring(oi + 1) : clause.Substring(oi + 1, ci - oi - 1)).Trim();
+            r = ci == -1 ? string.Empty : clause.Substring(ci + 1).Trim();
+        }
+
+        /// <summary>
+        /// Returns list that contains navigators socked up by current clause.
+        /// </summary>
+        public override List<ClauseNavigator> Navigate(OrgModel model, int count)
+        {
+            List<ClauseNavigator> list = new List<ClauseNavigator>();
+            // Parts that name no complex stay masks and filter the role that is listed.
+            bool sa = ClauseNavigator.Synchronize(model, ref a, ref actor);
+            bool sn = ClauseNavigator.Synchronize(model, ref n, ref ingress);
+            bool sr = ClauseNavigator.Synchronize(model, ref r, ref resistor);
+            if (!sa && !sn)
+            {
+                //resistors
+                foreach (OrgLink i in model.FindResistors(actor, ingress))
+                    if (list.Count < count && Wildcard.Match(i.Resistor.Name, r))
+                        list.Add(new ComplexClauseNavigator(i.Resistor, i));
+            }
+            else if (!sn && !sr)
+            {
+                //actors
+                foreach (OrgLink i in model.FindActors(ingress, resistor))
+                    if (list.Count < count && Wildcard.Match(i.Actor.Name, a))
+                        list.Add(new ComplexClauseNavigator(i.Actor, i));
+            }
+            else if (!sa && !sr)
+            {
+                //ingresses
+                foreach (OrgLink i in model.FindIngresses(actor, resistor))
+                    if (list.Count < count && Wildcard.Match(i.Ingress.Name, n))
+                        list.Add(new ComplexClauseNavigator(i.Ingress, i));
+            }
+            else if (!sn)
+            {
+                //actors of the ingress
+                foreach (OrgComplex i in model.FindIngressActors(ingress))
+                    if (list.Count < count && Wildcard.Match(i.Name, a))
+                        list.Add(new LinkClauseNavigator(i, ingress, string.Empty));
+            }
+            return list;
+        }
+
+        #endregion
+    }
+
+    /// <summary>
     /// Returns the objects that a DynamicSourceComboBox offers for the given text.
     /// </summary>
     public delegate IList GetDynamicSourceHandler(object sender, string text);

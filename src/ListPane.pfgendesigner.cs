@@ -294,9 +294,10 @@ namespace Ixvetra
 			
 			ComplexClauseNavigator navigator= gridBox.Rows[e.RowIndex].DataBoundItem as ComplexClauseNavigator;
 			// A command is issued only when the edited text differs from the current name, so
-			// re-committing the same value does nothing.
+			// re-committing the same value does nothing. It runs after the grid has finished the
+			// edit, because the list it rebuilds must not change under the grid's own key handling.
 			if( navigator != null && navigator.Complex.Name != navigator.C )
-				Mediator.Do(new ModifyComplexCommand(navigator.Complex, navigator.C, null, null));
+				BeginInvoke(new MethodInvoker(delegate { Mediator.Do(new ModifyComplexCommand(navigator.Complex, navigator.C, null, null)); }));
 		}
 
 		void gridBox_CellEnter(object sender, DataGridViewCellEventArgs e)

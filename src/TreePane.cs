@@ -329,7 +329,8 @@ namespace Ixvetra
 			StringBuilder sb = new StringBuilder();
 			foreach (TreeNode subnode in node.Nodes)
 			{
-				sb.AppendLine(subnode.Text);
+				if (subnode is ComplexTreeNode)
+					sb.AppendLine(subnode.Text);
 			}
 			Clipboard.SetText(sb.ToString());
 		}
@@ -509,6 +510,20 @@ namespace Ixvetra
 
 			e.Handled = true;
 			e.SuppressKeyPress = true;
+		}
+
+		/// <summary>
+		/// Mono's TreeView moves the selection on Ctrl+Up/Down before it raises KeyDown, so the
+		/// reorder keys reach treeView_KeyDown from here first.
+		/// </summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			if (this.treeView.Focused && (keyData == (Keys.Control | Keys.Up) || keyData == (Keys.Control | Keys.Down)))
+			{
+				this.treeView_KeyDown(this.treeView, new KeyEventArgs(keyData));
+				return true;
+			}
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		private void treeView_BeforeExpand(Object sender, TreeViewCancelEventArgs e)

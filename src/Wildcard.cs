@@ -39,7 +39,7 @@ namespace Ixvetra
 
 			// The leading part before the first '*' is compared case-sensitively, unlike the loop
 			// below.
-			for (; t < text_chars.Length && mask_chars[m] != AnyString; t++, m++)
+			for (; t < text.Length && mask_chars[m] != AnyString; t++, m++)
 			{
 				if (mask_chars[m] != text_chars[t] && mask_chars[m] != AnyChar)
 					return false;
