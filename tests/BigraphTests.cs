@@ -15,29 +15,14 @@ namespace Ixvetra.Tests
     /// </summary>
     public class BigraphTests
     {
-        static void Raise(Control control, string method, EventArgs e)
-        {
-            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
-        }
-
         static void Mouse(Control control, string method, MouseButtons button, int clicks, float x, float y)
         {
-            Raise(control, method, new MouseEventArgs(button, clicks, (int)x, (int)y, 0));
-        }
-
-        static GraphView View(BigraphPane pane)
-        {
-            return (GraphView)pane.Controls[0];
+            Fixture.Call(control, method, new MouseEventArgs(button, clicks, (int)x, (int)y, 0));
         }
 
         static ComplexNode Node(GraphView view, string name)
         {
             return view.Items.Find<ComplexNode>(i => i.Complex.Name == name);
-        }
-
-        static List<string> Edges(GraphView view)
-        {
-            return view.Items.FindAll<IngressEdge>(i => true).ConvertAll(i => i.ToString()).OrderBy(i => i).ToList();
         }
 
         static BigraphPane Show(MemoryModel model, params string[] names)
@@ -56,15 +41,15 @@ namespace Ixvetra.Tests
             Fixture.Link(model, "dog", "has", "leg");
             Fixture.Link(model, "dog", "is", "mammal");
             Fixture.Link(model, "owner", "has", "dog");
-            GraphView view = View(Show(model, "dog"));
+            GraphView view = Fixture.View(Show(model, "dog"));
 
             Node(view, "dog").Expand();
-            Assert.Equal(new[] { "dog-- (has) ->[dog (has)]", "dog-- (is) ->[dog (is)]", "dog<- (has) --[(has)dog]" }, Edges(view));
+            Assert.Equal(new[] { "dog-- (has) ->[dog (has)]", "dog-- (is) ->[dog (is)]", "dog<- (has) --[(has)dog]" }, Fixture.Edges(view));
             Assert.True(Node(view, "dog").Expanded);
 
             StubNode has = view.Items.Find<StubNode>(i => i.ToString() == "[dog (has)]");
             has.Expand();
-            Assert.Equal(new[] { "[dog (has)]--leg", "[dog (has)]--tail" }, Edges(view).Where(i => i.StartsWith("[")));
+            Assert.Equal(new[] { "[dog (has)]--leg", "[dog (has)]--tail" }, Fixture.Edges(view).Where(i => i.StartsWith("[")));
             Assert.True(has.Expanded);
         }
 
@@ -74,7 +59,7 @@ namespace Ixvetra.Tests
             MemoryModel model = Fixture.Start();
             Fixture.Link(model, "dog", "has", "tail");
             Fixture.Complex(model, "cat");
-            GraphView view = View(Show(model, "dog", "cat"));
+            GraphView view = Fixture.View(Show(model, "dog", "cat"));
             Node(view, "dog").Expand();
             StubNode stub = view.Items.Find<StubNode>(i => true);
             ComplexNode cat = Node(view, "cat");
@@ -85,17 +70,17 @@ namespace Ixvetra.Tests
             Mouse(view, "OnMouseDown", MouseButtons.Left, 1, stub.X, stub.Y);
             Mouse(view, "OnMouseUp", MouseButtons.Left, 1, cat.X, cat.Y);
             Assert.Contains("cat", model.FindLinkedComplexes(dog, true, false, null, 10).Select(i => i.Name));
-            Assert.Contains("[dog (has)]--cat", Edges(view));
+            Assert.Contains("[dog (has)]--cat", Fixture.Edges(view));
 
             Mediator.Undo();
             Assert.DoesNotContain("cat", model.FindLinkedComplexes(dog, true, false, null, 10).Select(i => i.Name));
-            Assert.DoesNotContain("[dog (has)]--cat", Edges(view));
+            Assert.DoesNotContain("[dog (has)]--cat", Fixture.Edges(view));
 
             Mediator.Redo();
-            Assert.Contains("[dog (has)]--cat", Edges(view));
+            Assert.Contains("[dog (has)]--cat", Fixture.Edges(view));
             Mouse(view, "OnMouseDoubleClick", MouseButtons.Right, 2, 200, 200);
             Assert.DoesNotContain("cat", model.FindLinkedComplexes(dog, true, false, null, 10).Select(i => i.Name));
-            Assert.DoesNotContain("[dog (has)]--cat", Edges(view));
+            Assert.DoesNotContain("[dog (has)]--cat", Fixture.Edges(view));
             Assert.True(cat.Focused);
         }
 
@@ -106,12 +91,12 @@ namespace Ixvetra.Tests
             foreach (string name in new[] { "dog", "cat", "has" })
                 Fixture.Complex(model, name);
             BigraphPane pane = Show(model, "dog", "cat", "has");
-            GraphView view = View(pane);
+            GraphView view = Fixture.View(pane);
             MethodInfo link = typeof(BigraphPane).GetMethod("CmdLink", BindingFlags.NonPublic | BindingFlags.Instance);
             link.Invoke(pane, new object[] { Node(view, "has"), Node(view, "dog") });
             link.Invoke(pane, new object[] { Node(view, "has"), Node(view, "cat") });
             string[] apart = { "cat<- (has) --[(has)cat]", "dog<- (has) --[(has)dog]" };
-            Assert.Equal(apart, Edges(view));
+            Assert.Equal(apart, Fixture.Edges(view));
 
             List<StubNode> stubs = view.Items.FindAll<StubNode>(i => true);
             link.Invoke(pane, new object[] { stubs[0], stubs[1] });
@@ -120,8 +105,8 @@ namespace Ixvetra.Tests
             Assert.Equal(2, merged.Stubs.Count);
 
             merged.Focused = true;
-            Raise(view, "OnKeyDown", new KeyEventArgs(Keys.Delete));
-            Assert.Equal(apart, Edges(view));
+            Fixture.Key(view, Keys.Delete);
+            Assert.Equal(apart, Fixture.Edges(view));
             Assert.Equal(2, view.Items.FindAll<StubNode>(i => !i.Merged).Count);
         }
     }

@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using Ixvetra.Bigraph;
+using Postfuse;
 using Xunit;
 
 // The mediator is static: tests that share it must not run at once.
@@ -51,6 +55,38 @@ namespace Ixvetra.Tests
         public static OrgComplex Complex(MemoryModel model, string name)
         {
             return model.FindComplex(name) ?? model.AddComplex(name, "", null);
+        }
+
+        /// <summary>
+        /// Calls a non-public instance method, as the object's own handlers would.
+        /// </summary>
+        public static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
+        }
+
+        /// <summary>
+        /// Presses a key on a control, as the keyboard does.
+        /// </summary>
+        public static void Key(Control control, Keys keys)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(keys) });
+        }
+
+        /// <summary>
+        /// The graph view of a Monograph or Bigraph pane.
+        /// </summary>
+        public static GraphView View(Control pane)
+        {
+            return (GraphView)pane.Controls[0];
+        }
+
+        /// <summary>
+        /// The edges of a graph view as text, sorted.
+        /// </summary>
+        public static List<string> Edges(GraphView view)
+        {
+            return view.Items.FindAll<IngressEdge>(i => true).ConvertAll(i => i.ToString()).OrderBy(i => i).ToList();
         }
     }
 }

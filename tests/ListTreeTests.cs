@@ -9,14 +9,6 @@ namespace Ixvetra.Tests
 {
     public class ListTreeTests
     {
-        /// <summary>
-        /// Calls a non-public instance method of a pane, as its own key or event handler would.
-        /// </summary>
-        static void Call(object target, string method, params object[] args)
-        {
-            target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
-        }
-
         static string[] Clauses(IEnumerable<ClauseNavigator> list)
         {
             return list.Select(i => i.Clause).ToArray();
@@ -46,27 +38,27 @@ namespace Ixvetra.Tests
             Assert.Equal(new[] { "dog", "has", "tail", "leg", "cat", "eats", "bone" }, Clauses(pane));
 
             pane.NavBox.Text = "dog (has)";
-            Call(pane, "textBox_KeyDown", pane.NavBox, new KeyEventArgs(Keys.Return));
+            Fixture.Call(pane, "textBox_KeyDown", pane.NavBox, new KeyEventArgs(Keys.Return));
             Assert.Equal(new[] { "tail", "leg" }, Clauses(pane));
 
             // Unlink [F8] on the first row removes that link only.
             pane.GridBox.CurrentCell = pane.GridBox.Rows[0].Cells[0];
-            Call(pane, "OnEnter", EventArgs.Empty);
+            Fixture.Call(pane, "OnEnter", EventArgs.Empty);
             Mediator.MainForm.FunctionLine.ProcessKeyDown(pane, new KeyEventArgs(Keys.F8));
             Assert.Equal(new[] { "leg" }, Clauses(pane));
             Assert.DoesNotContain(model.FindResistors(model.FindComplex("dog"), model.FindComplex("has")), i => i.Resistor.Name == "tail");
 
             // Enter on a complex row goes into its link clauses.
             pane.NavBox.Text = "cat";
-            Call(pane, "textBox_KeyDown", pane.NavBox, new KeyEventArgs(Keys.Return));
+            Fixture.Call(pane, "textBox_KeyDown", pane.NavBox, new KeyEventArgs(Keys.Return));
             Assert.Equal(new[] { "cat (has)" }, Clauses(pane));
             pane.GridBox.CurrentCell = pane.GridBox.Rows[0].Cells[0];
-            Call(pane, "gridBox_KeyDown", pane.GridBox, new KeyEventArgs(Keys.Return));
+            Fixture.Call(pane, "gridBox_KeyDown", pane.GridBox, new KeyEventArgs(Keys.Return));
             Assert.Equal(new[] { "tail" }, Clauses(pane));
 
             // A committed rename modifies the complex once the grid is done with the edit.
             ((ClauseNavigator)pane.GridBox.Rows[0].DataBoundItem).Clause = "brush";
-            Call(pane, "gridBox_CellValueChanged", pane.GridBox, new DataGridViewCellEventArgs(0, 0));
+            Fixture.Call(pane, "gridBox_CellValueChanged", pane.GridBox, new DataGridViewCellEventArgs(0, 0));
             Application.DoEvents();
             Assert.NotNull(model.FindComplex("brush"));
             Assert.Null(model.FindComplex("tail"));
@@ -81,12 +73,12 @@ namespace Ixvetra.Tests
             TreeView tree = pane.Controls.OfType<TreeView>().Single();
 
             box.Text = "(has) tail";
-            Call(pane, "textBox_KeyDown", box, new KeyEventArgs(Keys.Return));
+            Fixture.Call(pane, "textBox_KeyDown", box, new KeyEventArgs(Keys.Return));
             tree.Nodes[0].Expand();
             Assert.Equal(new[] { "dog", "cat" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(i => i.Text));
 
             box.Text = "dog (has)";
-            Call(pane, "textBox_KeyDown", box, new KeyEventArgs(Keys.Return));
+            Fixture.Call(pane, "textBox_KeyDown", box, new KeyEventArgs(Keys.Return));
             ComplexTreeNode root = (ComplexTreeNode)tree.Nodes.Cast<TreeNode>().Single();
             Assert.Equal("dog", root.Text);
             root.Expand();
@@ -96,9 +88,9 @@ namespace Ixvetra.Tests
 
             // Add child [Ctrl+Insert], then the label edit makes the complex and the link.
             tree.SelectedNode = root;
-            Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Control | Keys.Insert));
+            Fixture.Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Control | Keys.Insert));
             ComplexTreeNode added = (ComplexTreeNode)root.Nodes[2];
-            Call(tree, "OnAfterLabelEdit", new NodeLabelEditEventArgs(added, "paw"));
+            Fixture.Call(tree, "OnAfterLabelEdit", new NodeLabelEditEventArgs(added, "paw"));
             OrgComplex paw = model.FindComplex("paw");
             Assert.True(paw == added.Complex);
             Assert.Single(model.FindResistors(root.Complex, model.FindComplex("has")), i => i.Resistor == paw);
@@ -113,7 +105,7 @@ namespace Ixvetra.Tests
             TextBox box = pane.Controls.OfType<TextBox>().Single();
             TreeView tree = pane.Controls.OfType<TreeView>().Single();
             box.Text = "dog (has)";
-            Call(pane, "textBox_KeyDown", box, new KeyEventArgs(Keys.Return));
+            Fixture.Call(pane, "textBox_KeyDown", box, new KeyEventArgs(Keys.Return));
             TreeNode root = tree.Nodes[0];
             root.Expand();
 
@@ -121,16 +113,16 @@ namespace Ixvetra.Tests
             // children; Ctrl+C then copies the names shown, not the placeholder of unloaded ones.
             tree.SelectedNode = root.Nodes[0];
             Clipboard.SetText("fur=soft" + Environment.NewLine + "tuft");
-            Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Shift | Keys.Insert));
+            Fixture.Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Shift | Keys.Insert));
             Assert.Equal("soft", model.FindComplex("fur").Referent);
             Assert.Equal(new[] { "tuft", "fur" }, model.FindComplexes(new OrgStub(model.FindComplex("tail"), model.FindComplex("has"), true), null, 9).Select(i => i.Name));
-            Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Control | Keys.C));
+            Fixture.Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Control | Keys.C));
             Assert.Equal("fur" + Environment.NewLine, Clipboard.GetText());
             root.Nodes[0].Expand();
             Assert.Equal(new[] { "fur", "tuft" }, root.Nodes[0].Nodes.Cast<TreeNode>().Select(i => i.Text));
 
             // Ctrl+Down moves the node and the complex in the model, and keeps the selection.
-            Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Control | Keys.Down));
+            Fixture.Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Control | Keys.Down));
             Assert.Equal(new[] { "leg", "tail" }, root.Nodes.Cast<TreeNode>().Select(i => i.Text));
             Assert.Equal("tail", tree.SelectedNode.Text);
             Assert.Equal(new[] { "leg", "tail" }, model.FindComplexes(new OrgStub(model.FindComplex("dog"), model.FindComplex("has"), true), null, 9).Select(i => i.Name));

@@ -16,29 +16,9 @@ namespace Ixvetra.Tests
     /// </summary>
     public class MonographTests
     {
-        static object Call(object target, string method, params object[] args)
-        {
-            return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
-        }
-
-        static void Key(Control control, Keys keys)
-        {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(keys) });
-        }
-
-        static GraphView View(MonographPane pane)
-        {
-            return (GraphView)pane.Controls[0];
-        }
-
         static ComplexNode Node(GraphView view, string name)
         {
             return view.Items.Find<ComplexNode>(i => i.Complex.Name == name);
-        }
-
-        static List<string> Edges(GraphView view)
-        {
-            return view.Items.FindAll<IngressEdge>(i => true).ConvertAll(i => i.ToString()).OrderBy(i => i).ToList();
         }
 
         [Fact]
@@ -46,11 +26,11 @@ namespace Ixvetra.Tests
         {
             MemoryModel model = Fixture.Start();
             MonographPane pane = Fixture.Add(new MonographPane());
-            GraphView view = View(pane);
-            Call(pane, "CmdNew");
+            GraphView view = Fixture.View(pane);
+            Fixture.Call(pane, "CmdNew");
             ComboBox box = view.Controls.OfType<DynamicSourceComboBox>().First();
             box.Text = "cat";
-            Key(box, Keys.Enter);
+            Fixture.Key(box, Keys.Enter);
             Assert.NotNull(model.FindComplex("cat"));
             Assert.True(Node(view, "cat").Focused);
             Assert.Single(view.Items.FindAll<ComplexNode>(i => true));
@@ -64,24 +44,24 @@ namespace Ixvetra.Tests
             Fixture.Link(model, "owner", "has", "dog");
             Fixture.Link(model, "mammal", "is", "animal");
             MonographPane pane = Fixture.Add(new MonographPane());
-            GraphView view = View(pane);
+            GraphView view = Fixture.View(pane);
             Mediator.ShowComplex(null, model.FindComplex("dog"));
             ComplexNode dog = Node(view, "dog");
             dog.Expand();
             dog.Expand();
-            Assert.Equal(new[] { "mammal<- (is) --dog", "owner-- (has) ->dog" }, Edges(view));
+            Assert.Equal(new[] { "mammal<- (is) --dog", "owner-- (has) ->dog" }, Fixture.Edges(view));
             Assert.True(dog.Expanded);
 
             dog.Collapse();
             Assert.Single(view.Items.FindAll<ComplexNode>(i => true));
-            Assert.Empty(Edges(view));
+            Assert.Empty(Fixture.Edges(view));
 
             // An expanded neighbour with other edges keeps its node and its edge to this one.
             dog.Expand();
             Node(view, "mammal").Expand();
             dog.Collapse();
             Assert.Null(Node(view, "owner"));
-            Assert.Equal(new[] { "animal<- (is) --mammal", "mammal<- (is) --dog" }, Edges(view));
+            Assert.Equal(new[] { "animal<- (is) --mammal", "mammal<- (is) --dog" }, Fixture.Edges(view));
         }
 
         [Fact]
@@ -91,25 +71,25 @@ namespace Ixvetra.Tests
             Fixture.Link(model, "dog", "is", "mammal");
             OrgComplex cat = Fixture.Complex(model, "cat");
             MonographPane pane = Fixture.Add(new MonographPane());
-            GraphView view = View(pane);
+            GraphView view = Fixture.View(pane);
             Mediator.ShowComplex(null, model.FindComplex("dog"));
             Mediator.ShowComplex(null, cat);
             Node(view, "dog").Expand();
             IngressEdge isEdge = view.Items.Find<IngressEdge>(i => true);
 
             // No arrow chosen yet: dragging adds no link.
-            Call(pane, "CmdLink", Node(view, "cat"), Node(view, "mammal"));
+            Fixture.Call(pane, "CmdLink", Node(view, "cat"), Node(view, "mammal"));
             Assert.Empty(model.FindLinkedComplexes(cat, true, true, null, 10));
 
             // The edge mammal <-(is)- dog gives the arrow "<is"; a second click turns it to ">is".
-            Call(pane, "CmdSelectArrowFromEdge", isEdge);
-            Call(pane, "CmdSelectArrowFromEdge", isEdge);
-            Call(pane, "CmdLink", Node(view, "cat"), Node(view, "mammal"));
+            Fixture.Call(pane, "CmdSelectArrowFromEdge", isEdge);
+            Fixture.Call(pane, "CmdSelectArrowFromEdge", isEdge);
+            Fixture.Call(pane, "CmdLink", Node(view, "cat"), Node(view, "mammal"));
             Assert.Equal("mammal", model.FindLinkedComplexes(cat, true, false, null, 10).Single().Name);
             IngressEdge edge = IngressEdge.Find(view, Node(view, "cat"), Node(view, "mammal"), model.FindComplex("is"));
             Assert.Equal("cat-- (is) ->mammal", edge.ToString());
 
-            Call(pane, "CmdRemove", edge);
+            Fixture.Call(pane, "CmdRemove", edge);
             Assert.Empty(model.FindLinkedComplexes(cat, true, true, null, 10));
             Assert.Null(IngressEdge.Find(view, Node(view, "cat"), Node(view, "mammal"), model.FindComplex("is")));
 
@@ -124,19 +104,19 @@ namespace Ixvetra.Tests
             MemoryModel model = Fixture.Start();
             Fixture.Link(model, "dog", "is", "mammal");
             MonographPane pane = Fixture.Add(new MonographPane());
-            GraphView view = View(pane);
+            GraphView view = Fixture.View(pane);
             Mediator.ShowComplex(null, model.FindComplex("dog"));
             ComplexNode dog = Node(view, "dog");
 
-            Call(pane, "CmdRename", dog);
+            Fixture.Call(pane, "CmdRename", dog);
             TextBox box = view.Controls.OfType<ValidationTextBox>().First();
             box.Text = "mammal";
-            Key(box, Keys.Enter);
+            Fixture.Key(box, Keys.Enter);
             Assert.Equal("dog", dog.Complex.Name);
 
-            Call(pane, "CmdRename", dog);
+            Fixture.Call(pane, "CmdRename", dog);
             box.Text = "hound";
-            Key(box, Keys.Enter);
+            Fixture.Key(box, Keys.Enter);
             Assert.Equal("hound", dog.Complex.Name);
             Assert.Null(model.FindComplex("dog"));
         }
@@ -147,14 +127,14 @@ namespace Ixvetra.Tests
             MemoryModel model = Fixture.Start();
             OrgComplex dog = Fixture.Complex(model, "dog");
             MonographPane pane = Fixture.Add(new MonographPane());
-            GraphView view = View(pane);
+            GraphView view = Fixture.View(pane);
             Mediator.ShowComplex(null, dog);
             typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0) });
             GroupNode group = view.Items.Find<GroupNode>(i => true);
             Assert.Equal(5f, group.X);
 
-            Call(pane, "CmdLink", Node(view, "dog"), group);
+            Fixture.Call(pane, "CmdLink", Node(view, "dog"), group);
             Assert.Same(Node(view, "dog"), group.Nodes.Single());
         }
 

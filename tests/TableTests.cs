@@ -24,15 +24,6 @@ namespace Ixvetra.Tests
         }
 
         /// <summary>
-        /// Presses a key on a control, as the keyboard does.
-        /// </summary>
-        static void Key(Control control, Keys key)
-        {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(control, new object[] { new KeyEventArgs(key) });
-        }
-
-        /// <summary>
         /// Types the table, column, row and cell queries and Enter; returns the grid.
         /// </summary>
         static DataGridView Query(TablePane pane, string table, string columns, string rows, string cell)
@@ -42,7 +33,7 @@ namespace Ixvetra.Tests
             boxes[1].Text = columns;
             boxes[2].Text = rows;
             boxes[3].Text = cell;
-            Key(boxes[3], Keys.Enter);
+            Fixture.Key(boxes[3], Keys.Enter);
             return Grid(pane);
         }
 
@@ -116,10 +107,10 @@ namespace Ixvetra.Tests
             DataGridView grid = Query(pane, "vehicle", "(is) part", "(is) @0", "@2 () @1");
             grid.CurrentCell = grid[0, 0];
 
-            Key(grid, Keys.Control | Keys.C);
+            Fixture.Key(grid, Keys.Control | Keys.C);
             Assert.Equal("has" + System.Environment.NewLine + "needs" + System.Environment.NewLine, Clipboard.GetText());
 
-            Key(grid, Keys.Delete);
+            Fixture.Key(grid, Keys.Delete);
             Assert.Equal("", grid[0, 0].FormattedValue);
             Assert.False(Linked(model, "car", "has", "wheel"));
             Assert.False(Linked(model, "car", "needs", "wheel"));
@@ -134,7 +125,7 @@ namespace Ixvetra.Tests
             TablePane pane = Fixture.Add(new TablePane());
             DataGridView grid = Query(pane, "vehicle", "(is) part", "(is) @0", "@2 () @1");
             grid.CurrentCell = grid[1, 1];
-            Key(grid, Keys.Space);
+            Fixture.Key(grid, Keys.Space);
             Assert.Equal("bike", list.NavBox.Text);
         }
 
