@@ -19,11 +19,12 @@ namespace Ixvetra
 
         /// <summary>
         /// On failure complex becomes null and the command stays not done, so Undo is never reached
-        /// with a null complex.
+        /// with a null complex. A redo puts back the complex that Undo removed, so the commands
+        /// redone after it still refer to a complex of the model.
         /// </summary>
         public override bool DoOperation()
         {
-            this.complex = Mediator.AddComplex(name, referent, picture);
+            this.complex = complex == null ? Mediator.AddComplex(name, referent, picture) : Mediator.AddComplex(complex);
             return complex != null;
         }
 

@@ -9,6 +9,7 @@ namespace Ixvetra
 	{
 		private Control selectingPanel;
 		private Control currentPanel;
+		private Control enteredPanel;
 		private OpenFileDialog openForm;
 		private SaveFileDialog saveForm;
 
@@ -97,7 +98,26 @@ namespace Ixvetra
 			{
 				Mediator.Panes.Add((IMediable)pane);
 				splitterPanel.Controls.Add(pane);
+				// Under Mono a pane is left when a box closes, or loses the focus when a cell edit
+				// ends, and is not entered again: CmdEnterPanel enters it again once that is done.
+				pane.Enter += (s, e) => { enteredPanel = pane; BeginInvoke(new MethodInvoker(CmdEnterPanel)); };
+				pane.Leave += (s, e) => { if (enteredPanel == pane) enteredPanel = null; BeginInvoke(new MethodInvoker(CmdEnterPanel)); };
 			}
+		}
+
+		/// <summary>
+		/// When the active pane holds the focus without having been entered, or was entered and
+		/// lost the focus, the focus goes to the function bar and back, so the pane is entered
+		/// and binds its keys; the bar shows the block of the modifiers held now.
+		/// </summary>
+		private void CmdEnterPanel()
+		{
+			Control pane = ActivePanel;
+			if (pane == null || (pane == enteredPanel && pane.ContainsFocus))
+				return;
+			ActiveControl = functionLine;
+			ActivePanel = pane;
+			functionLine.ProcessKeyUp(this, new KeyEventArgs(ModifierKeys));
 		}
 
 		/// <summary>

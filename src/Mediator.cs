@@ -158,6 +158,24 @@ namespace Ixvetra
         }
 
         /// <summary>
+        /// Adds a removed complex back, as the same complex.
+        /// </summary>
+        /// <param name="complex">the complex to be added.</param>
+        /// <returns>the complex if it is added; null if not.</returns>
+        public static OrgComplex AddComplex(OrgComplex complex)
+        {
+            if (Model.AddComplex(complex) == false) {
+                return null;
+            }
+
+            if (ComplexAdded != null) {
+                ComplexAdded(null, new ComplexEventArgs(complex));
+            }
+
+            return complex;
+        }
+
+        /// <summary>
         /// Represents the method that will handle the ComplexRemoved event. This event is raised when a complex is removed.
         /// </summary>
         public static event EventHandler<ComplexEventArgs> ComplexRemoved;

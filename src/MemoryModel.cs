@@ -322,6 +322,19 @@ namespace Ixvetra
         }
 
         /// <summary>
+        /// Puts a removed complex's own record back, so links that refer to it stay valid. Fails
+        /// when its name is used again.
+        /// </summary>
+        public override bool AddComplex(OrgComplex complex)
+        {
+            OrgComplexData data = ((MemoryComplex)complex).Data;
+            if (!this.datas.TrueForAll(i => i.Name != data.Name))
+                return false;
+            this.datas.Add(data);
+            return true;
+        }
+
+        /// <summary>
         /// Refuses while any link still uses the element in any role. DeleteComplex is the variant
         /// that drops those links.
         /// </summary>

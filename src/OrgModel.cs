@@ -13,6 +13,7 @@ namespace Ixvetra {
 
 		public abstract bool ModifyComplex (OrgComplex complex, string name, string referent, byte[] picture);
 		public abstract OrgComplex AddComplex (string name, string referent, byte[] picture);
+		public abstract bool AddComplex (OrgComplex complex);
 		public abstract bool RemoveComplex (OrgComplex complex);
 		public abstract bool DeleteComplex (OrgComplex complex);
 

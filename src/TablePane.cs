@@ -248,6 +248,16 @@ namespace Ixvetra
         }
 
         /// <summary>
+        /// 表を後で再構築します。
+        /// </summary>
+        private void CmdRebuildTable()
+        {
+            // Runs after the grid has finished a cell's own edit, because the links it adds or
+            // removes must not rebuild the grid under that edit. Focus stays where it is.
+            BeginInvoke(new MethodInvoker(delegate { CmdUpdateHeader(); CmdCreateTable(); }));
+        }
+
+        /// <summary>
         /// 表を破棄します。
         /// </summary>
         private void CmdClear()
@@ -699,6 +709,7 @@ namespace Ixvetra
         /// </summary>
         private void Mediator_ComplexRemoved(object sender, ComplexEventArgs e)
         {
+            CmdRebuildTable();
         }
 
         /// <summary>
@@ -706,6 +717,8 @@ namespace Ixvetra
         /// </summary>
         private void Mediator_ComplexShowing(object sender, ComplexEventArgs e)
         {
+            tableBox.Text = e.Complex.Name;
+            CmdRebuildTable();
         }
 
         /// <summary>
@@ -713,6 +726,7 @@ namespace Ixvetra
         /// </summary>
         private void Mediator_LinkAdded(object sender, LinkEventArgs e)
         {
+            CmdRebuildTable();
         }
 
         /// <summary>
@@ -720,6 +734,7 @@ namespace Ixvetra
         /// </summary>
         private void Mediator_LinkRemoved(object sender, LinkEventArgs e)
         {
+            CmdRebuildTable();
         }
 
         /// <summary>

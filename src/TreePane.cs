@@ -70,6 +70,8 @@ namespace Ixvetra
 
 		private void Mediator_ComplexModified(Object sender, ModifyComplexEventArgs e)
 		{
+			List<ComplexTreeNode> nodes = this.FindNodes(e.Complex);
+			nodes.ForEach(delegate(ComplexTreeNode i) { i.Text = e.Complex.Name; });
 		}
 
 		private void Mediator_ComplexAdded(Object sender, ComplexEventArgs e)
@@ -86,16 +88,36 @@ namespace Ixvetra
 			nodes.ForEach(delegate(ComplexTreeNode i) { i.Remove(); });
 		}
 
+		/// <summary>
+		/// The shown complex becomes the root along the same link and direction.
+		/// </summary>
 		private void Mediator_ComplexShowing(Object sender, ComplexEventArgs e)
 		{
+			if (this.arrow == null) return;
+			this.textBox.Text = this.arrow.IsFore ? e.Complex.Name + " (" + this.arrow.Ingress.Name + ")" : "(" + this.arrow.Ingress.Name + ") " + e.Complex.Name;
+			this.CmdUpdateRoot();
 		}
 
+		/// <summary>
+		/// Loaded children gain the node of the complex the link reaches along the arrow, once.
+		/// </summary>
 		private void Mediator_LinkAdded(Object sender, LinkEventArgs e)
 		{
+			if (this.arrow == null || e.Link.Ingress != this.arrow.Ingress) return;
+			List<ComplexTreeNode> nodes = this.FindNodes(this.arrow.IsFore ? e.Link.Actor : e.Link.Resistor);
+			nodes.ForEach(delegate(ComplexTreeNode i) { if (i.Children) i.UpdateChildren(this.arrow); });
 		}
 
+		/// <summary>
+		/// The nodes of the complex the link reached along the arrow go from under the nodes of
+		/// the complex it left from.
+		/// </summary>
 		private void Mediator_LinkRemoved(Object sender, LinkEventArgs e)
 		{
+			if (this.arrow == null || e.Link.Ingress != this.arrow.Ingress) return;
+			OrgComplex from = this.arrow.IsFore ? e.Link.Actor : e.Link.Resistor;
+			List<ComplexTreeNode> nodes = this.FindNodes(this.arrow.IsFore ? e.Link.Resistor : e.Link.Actor);
+			nodes.ForEach(delegate(ComplexTreeNode i) { ComplexTreeNode pnode = i.Parent as ComplexTreeNode; if (pnode != null && pnode.Complex == from) i.Remove(); });
 		}
 
 		#endregion
@@ -229,7 +251,9 @@ namespace Ixvetra
 			// The clause is saved only once both concepts have been found.
 			this.SaveConfig();
 			this.treeView.Nodes.Add(new ComplexTreeNode(arrowComplex, this.arrow));
-			this.treeView.Focus();
+			// Focus moves only if the pane already had it, so a complex shown from another pane
+			// does not pull focus.
+			if (this.ContainsFocus) this.treeView.Focus();
 		}
 
 		/// <summary>
@@ -380,7 +404,8 @@ namespace Ixvetra
 				if (complex != null)
 				{
 					AddLinkCommand cmd = new AddLinkCommand(new OrgLink(node.Complex, this.arrow, complex));
-					if (Mediator.Do(cmd))
+					// Loaded children get the node from the LinkAdded event.
+					if (Mediator.Do(cmd) && !node.Children)
 					{
 						node.Nodes.Add(new ComplexTreeNode(complex, this.arrow));
 					}

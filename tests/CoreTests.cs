@@ -16,26 +16,34 @@ namespace Ixvetra.Tests
             Mediator.MainForm = form;
             Mediator.Model = new MemoryModel("unnamed.klm");
             form.Show();
+            SplitContainer split = form.Controls.OfType<SplitContainer>().Single();
+            Control left = split.Panel1.Controls[0], right = split.Panel2.Controls[0];
             try
             {
                 Assert.Equal("Ixvetra - unnamed.klm", form.Text);
-                SplitContainer split = form.Controls.OfType<SplitContainer>().Single();
-                Control left = split.Panel1.Controls[0], right = split.Panel2.Controls[0];
                 Assert.IsType<TreePane>(left);
                 Assert.IsType<TablePane>(right);
                 Assert.StartsWith("Ixvetra - unnamed.klm" + Environment.NewLine + AboutBox.Info, form.ConsoleBox.Text);
+
+                // When a box closes, Mono selects the split container again, which leaves the pane
+                // that keeps the focus: the pane is entered again and binds its keys.
+                right.Focus();
+                form.ActiveControl = split;
+                Assert.Null(form.FunctionLine.NoneF[2]);
+                Application.DoEvents();
+                Assert.NotNull(form.FunctionLine.NoneF[2]);
+                Assert.True(right.ContainsFocus);
 
                 // New [Alt+F5] puts a fresh model on the mediator and in the title.
                 Mediator.Model = new MemoryModel("other.klm");
                 form.FunctionLine.AltF[4].Call();
                 Assert.Equal("unnamed.klm", Mediator.Model.GetName());
                 Assert.Equal("Ixvetra - unnamed.klm", form.Text);
-
-                Mediator.Panes.Remove((IMediable)left);
-                Mediator.Panes.Remove((IMediable)right);
             }
             finally
             {
+                Mediator.Panes.Remove((IMediable)left);
+                Mediator.Panes.Remove((IMediable)right);
                 form.Dispose();
                 Mediator.MainForm = null;
             }
@@ -87,31 +95,44 @@ namespace Ixvetra.Tests
         }
 
         [Fact]
-        public void UndoAndRedoOfAnAddedLink()
+        public void UndoAndRedoOfAnAddedComplexAndLinkKeepTheSameComplex()
         {
             MemoryModel model = Fixture.Start();
-            OrgLink link = new OrgLink(Fixture.Complex(model, "car"), Fixture.Complex(model, "has"), Fixture.Complex(model, "wheel"));
+            OrgLink wheel = Fixture.Link(model, "bike", "has", "wheel");
             CommandLine line = Mediator.MainForm.CommandLine;
-
-            Assert.True(Mediator.Do(new AddLinkCommand(link)));
-            Assert.Equal("Done: Add link 'car (has) wheel'", line.CommandText);
-            Assert.Single(model.links);
+            AddComplexCommand bell = new AddComplexCommand("bell", null, null);
+            Assert.True(Mediator.Do(bell));
+            Assert.True(Mediator.Do(new AddLinkCommand(new OrgLink(wheel.Actor, wheel.Ingress, bell.Complex))));
+            Assert.Equal("Done: Add link 'bike (has) bell'", line.CommandText);
 
             Mediator.Undo();
-            Assert.Equal("Undone: Add link 'car (has) wheel'", line.CommandText);
-            Assert.Empty(model.links);
-
-            Mediator.Redo();
-            Assert.Equal("Redone: Add link 'car (has) wheel'", line.CommandText);
+            Mediator.Undo();
+            Assert.Equal("Undone: Add complex 'bell'", line.CommandText);
+            Assert.Null(model.FindComplex("bell"));
             Assert.Single(model.links);
+
+            // The redone link refers to the redone complex, so the model saves and loads back with it.
+            Mediator.Redo();
+            Mediator.Redo();
+            Assert.Equal("Redone: Add link 'bike (has) bell'", line.CommandText);
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".klm");
+            try
+            {
+                model.Save(file);
+                MemoryModel loaded = MemoryModel.Load(file);
+                Assert.Equal(new[] { "wheel", "bell" }, loaded.FindResistors(loaded.FindComplex("bike"), loaded.FindComplex("has")).Select(i => i.Resistor.Name));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
 
             // A new command after an undo drops the redo tail.
             Mediator.Undo();
-            OrgLink other = new OrgLink(link.Actor, link.Ingress, Fixture.Complex(model, "door"));
-            Assert.True(Mediator.Do(new AddLinkCommand(other)));
+            Assert.True(Mediator.Do(new AddLinkCommand(new OrgLink(wheel.Actor, wheel.Ingress, Fixture.Complex(model, "door")))));
             Mediator.Redo();
-            Assert.Equal("Done: Add link 'car (has) door'", line.CommandText);
-            Assert.Equal(new[] { "door" }, model.links.Select(i => i.Resistor.Name));
+            Assert.Equal("Done: Add link 'bike (has) door'", line.CommandText);
+            Assert.Equal(new[] { "wheel", "door" }, model.links.Select(i => i.Resistor.Name));
         }
     }
 }

@@ -94,6 +94,21 @@ namespace Ixvetra.Tests
             OrgComplex paw = model.FindComplex("paw");
             Assert.True(paw == added.Complex);
             Assert.Single(model.FindResistors(root.Complex, model.FindComplex("has")), i => i.Resistor == paw);
+
+            // Undo of the link takes its node away, redo brings it back once.
+            Mediator.Undo();
+            Assert.Equal(new[] { "tail", "leg" }, root.Nodes.Cast<TreeNode>().Select(i => i.Text));
+            Mediator.Redo();
+            Assert.Equal(new[] { "tail", "leg", "paw" }, root.Nodes.Cast<TreeNode>().Select(i => i.Text));
+            // Remove [Delete] unlinks the selected child and takes its node away.
+            tree.SelectedNode = root.Nodes[2];
+            Fixture.Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Delete));
+            Assert.Equal(new[] { "tail", "leg" }, root.Nodes.Cast<TreeNode>().Select(i => i.Text));
+            Assert.DoesNotContain(model.FindResistors(root.Complex, model.FindComplex("has")), i => i.Resistor == paw);
+            // A complex shown from another pane becomes the root along the same arrow.
+            Mediator.ShowComplex(null, model.FindComplex("cat"));
+            Assert.Equal("cat (has)", box.Text);
+            Assert.Equal("cat", tree.Nodes.Cast<TreeNode>().Single().Text);
         }
 
         [Fact]

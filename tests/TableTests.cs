@@ -118,6 +118,18 @@ namespace Ixvetra.Tests
         }
 
         [Fact]
+        public void AComplexDeletedElsewhereLeavesTheGrid()
+        {
+            MemoryModel model = Vehicles();
+            TablePane pane = Fixture.Add(new TablePane());
+            DataGridView grid = Query(pane, "vehicle", "(is) part", "(is) @0", "@2 () @1");
+            Mediator.DeleteComplex(model.FindComplex("bike"));
+            // The grid is rebuilt once the event is done.
+            Application.DoEvents();
+            Assert.Equal(new[] { "vehicle: wheel | door", "car: has | has" }, Shown(grid));
+        }
+
+        [Fact]
         public void SpaceShowsTheRowComplexInTheOtherPane()
         {
             Vehicles();
