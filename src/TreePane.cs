@@ -94,7 +94,8 @@ namespace Ixvetra
 		private void Mediator_ComplexShowing(Object sender, ComplexEventArgs e)
 		{
 			if (this.arrow == null) return;
-			this.textBox.Text = this.arrow.IsFore ? e.Complex.Name + " (" + this.arrow.Ingress.Name + ")" : "(" + this.arrow.Ingress.Name + ") " + e.Complex.Name;
+			LinkClauseNavigator nav = this.arrow.IsFore ? new LinkClauseNavigator(e.Complex, this.arrow.Ingress, "") : new LinkClauseNavigator("", this.arrow.Ingress, e.Complex);
+			this.textBox.Text = nav.Clause;
 			this.CmdUpdateRoot();
 		}
 
