@@ -517,9 +517,9 @@ namespace Ixvetra
                 this.Text = text;
                 this.SelectionLength = sl;
                 this.SelectionStart = ss;
-                // The list drops down only when there are matches, so an empty or null list hides
-                // it.
-                this.DroppedDown = list != null && list.Count > 0;
+                // The list drops down only when there are matches and the box is visible, so an
+                // empty or null list, or a hidden box, hides it.
+                this.DroppedDown = this.Visible && list != null && list.Count > 0;
                 Mediator.MainForm.Cursor = Cursors.Default;
             }
         }

@@ -113,15 +113,19 @@ namespace Ixvetra
 		}
 
 		/// <summary>
-		/// A new group each time, so parsing the same file again finds no duplicate names.
+		/// A new group each time, so parsing the same file again finds no duplicate names. The
+		/// parser writes its errors to standard output, which is shown in the consoles meanwhile.
 		/// </summary>
 		private void Parse()
 		{
 			templateComboBox.Items.Clear();
 			propertyGrid.SelectedObject= null;
 			generateButton.Enabled= false;
+			StringWriter console= new StringWriter();
+			TextWriter output= Console.Out;
 			try
 			{
+				Console.SetOut(console);
 				group= new OrgTemplateGroup(new OrgTemplateGroupFileProvider(folderTextBox.Text));
 				group.Parse(fileTextBox.Text);
 				foreach( string name in group.Templates.Keys )
@@ -132,6 +136,11 @@ namespace Ixvetra
 			catch( Exception ex )
 			{
 				Mediator.Error(ex);
+			}
+			finally
+			{
+				Console.SetOut(output);
+				ShowConsole(console);
 			}
 		}
 

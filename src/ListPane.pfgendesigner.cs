@@ -272,6 +272,21 @@ namespace Ixvetra
 			e.SuppressKeyPress= true;
 		}
 
+		/// <summary>
+		/// Space is caught before the grid, down, char and up alike: under Mono each of them would
+		/// also start an edit on the current row.
+		/// </summary>
+		protected override bool ProcessKeyPreview(ref Message m)
+		{
+			if( gridBox.Focused && (Keys)(int)m.WParam == Keys.Space && ModifierKeys == Keys.None )
+			{
+				if( m.Msg == 0x100 )
+					gridBox_KeyDown(gridBox, new KeyEventArgs(Keys.Space));
+				return true;
+			}
+			return base.ProcessKeyPreview(ref m);
+		}
+
 		void ListPanel_Load(object sender, EventArgs e)
 		{
 			CmdUpdateList();

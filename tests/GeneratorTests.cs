@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
+using System.Windows.Forms;
 using Ixvetra.Generator;
 using Xunit;
 
@@ -66,6 +68,25 @@ namespace Ixvetra.Tests
             ex = Assert.Throws<Exception>(() => Generate(model,
                 "template A() { }\ntemplate A() { }", "A", null, new StringWriter()));
             Assert.Equal("Template 'A' already exists", ex.Message);
+        }
+
+        [Fact]
+        public void ParseShowsTheSyntaxErrorsInBothConsoles()
+        {
+            Fixture.Start();
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "t.tpl"), "template A(complex root { }");
+            using (GeneratorBox box = new GeneratorBox())
+            {
+                Func<string, TextBox> field = name => (TextBox)typeof(GeneratorBox).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                field("folderTextBox").Text = folder;
+                field("fileTextBox").Text = "t.tpl";
+                Fixture.Call(box, "Parse");
+                Assert.Contains("-- line 1 col 25: \")\" expected", field("consoleTextBox").Text);
+                Assert.Contains("-- line 1 col 25: \")\" expected", Mediator.MainForm.ConsoleBox.Text);
+            }
+            Directory.Delete(folder, true);
         }
 
         [Fact]

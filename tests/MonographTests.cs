@@ -22,13 +22,17 @@ namespace Ixvetra.Tests
         }
 
         [Fact]
-        public void InsertAndANameShowANewComplex()
+        public void InsertAndANameShowANewComplexButAnEmptyNameNone()
         {
             MemoryModel model = Fixture.Start();
             MonographPane pane = Fixture.Add(new MonographPane());
             GraphView view = Fixture.View(pane);
             Fixture.Call(pane, "CmdNew");
             ComboBox box = view.Controls.OfType<DynamicSourceComboBox>().First();
+            Fixture.Key(box, Keys.Enter);
+            Assert.Null(model.FindComplex(""));
+            Assert.Empty(view.Items.FindAll<ComplexNode>(i => true));
+            Fixture.Call(pane, "CmdNew");
             box.Text = "cat";
             Fixture.Key(box, Keys.Enter);
             Assert.NotNull(model.FindComplex("cat"));

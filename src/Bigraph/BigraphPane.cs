@@ -64,6 +64,9 @@ namespace Ixvetra.Bigraph
             view.Font = new Font(view.Font.FontFamily, view.Font.Size * 2);
             view.KeyDown += view_KeyDown;
             view.ItemEnter += view_ItemEnter;
+            // A closing popup law gives the focus back to the view after its change, such as
+            // the stubs a Navigate adds, so the functions follow that change too.
+            view.GotFocus += view_ItemEnter;
         }
 
         #region Functions
@@ -171,6 +174,8 @@ namespace Ixvetra.Bigraph
             if (node != null) {
                 node.Drop();
             }
+
+            UpdateFunctions();
         }
 
         /// <summary>
@@ -211,6 +216,8 @@ namespace Ixvetra.Bigraph
             if (node != null) {
                 node.Toggle();
             }
+
+            UpdateFunctions();
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace Ixvetra.Bigraph
 		public override void OnAccepted()
 		{
 			OrgComplex complex = Mediator.Model.FindComplex(this.control.Text);
-			if (complex == null)
+			if (complex == null && Mediator.Model.AcceptComplexNode(this.control.Text))
 			{
 				AddComplexCommand cmd = new AddComplexCommand(this.control.Text, null, null);
 				if (Mediator.Do(cmd))
@@ -30,6 +30,7 @@ namespace Ixvetra.Bigraph
 					complex = cmd.Complex;
 				}
 			}
+			if (complex == null) return;
 
 			// An existing node for the concept is reused, so a concept appears only once in the
 			// view.

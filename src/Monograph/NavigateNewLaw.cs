@@ -22,7 +22,7 @@ namespace Ixvetra.Monograph
 		public override void OnAccepted()
 		{
 			OrgComplex complex = Mediator.Model.FindComplex(this.control.Text);
-			if (complex == null)
+			if (complex == null && Mediator.Model.AcceptComplexNode(this.control.Text))
 			{
 				AddComplexCommand cmd = new AddComplexCommand(this.control.Text, null, null);
 				if (Mediator.Do(cmd))
@@ -30,6 +30,7 @@ namespace Ixvetra.Monograph
 					complex = cmd.Complex;
 				}
 			}
+			if (complex == null) return;
 
 			// An existing node is reused; otherwise a new one is placed at the view centre.
 			ComplexNode node = this.View.Items.Find<ComplexNode>(delegate(ComplexNode i) { return i.Complex == complex; });

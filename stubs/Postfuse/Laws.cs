@@ -77,8 +77,8 @@ namespace Postfuse
             if (!shown) return;
             shown = false;
             control.Visible = false;
-            View.Focus();
             OnHidden(accept);
+            View.Focus();
         }
 
         protected void box_KeyDown(object sender, KeyEventArgs e)
