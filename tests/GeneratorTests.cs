@@ -12,14 +12,22 @@ namespace Ixvetra.Tests
     public class GeneratorTests
     {
         /// <summary>
-        /// Writes the template file into a new temporary folder, parses it as GeneratorBox does
-        /// and generates into the same folder.
+        /// Writes the template file "t.tpl" into a new temporary folder.
         /// </summary>
-        static string Generate(MemoryModel model, string template, string name, List<object> values, StringWriter console)
+        static string TemplateFolder(string template)
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "t.tpl"), template);
+            return folder;
+        }
+
+        /// <summary>
+        /// Parses the template file as GeneratorBox does and generates into the same folder.
+        /// </summary>
+        static string Generate(MemoryModel model, string template, string name, List<object> values, StringWriter console)
+        {
+            string folder = TemplateFolder(template);
             OrgTemplateGroup group = new OrgTemplateGroup(new OrgTemplateGroupFileProvider(folder));
             group.Parse("t.tpl");
             new OrgGenerator(model, group, new OrgGeneratorFileTextProvider(folder), console).Generate(name, values);
@@ -74,9 +82,7 @@ namespace Ixvetra.Tests
         public void ParseShowsTheSyntaxErrorsInBothConsoles()
         {
             Fixture.Start();
-            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "t.tpl"), "template A(complex root { }");
+            string folder = TemplateFolder("template A(complex root { }");
             using (GeneratorBox box = new GeneratorBox())
             {
                 Func<string, TextBox> field = name => (TextBox)typeof(GeneratorBox).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
