@@ -89,6 +89,8 @@ namespace Ixvetra
 					gridBox.Focus();
 				else
 					navBox.Focus();
+				// Mono raises no CellEnter for this focus move, so the functions follow the new row here.
+				UpdateFunctions();
 			}
 		}
 		

@@ -62,6 +62,22 @@ namespace Ixvetra.Tests
             Application.DoEvents();
             Assert.NotNull(model.FindComplex("brush"));
             Assert.Null(model.FindComplex("tail"));
+
+            // With the focus in the pane, a search that finds nothing and then one that finds dog:
+            // Delete [Ctrl+F8] follows the new current row.
+            using (Form form = new Form())
+            {
+                form.Controls.Add(pane);
+                form.Show();
+                pane.NavBox.Focus();
+                pane.NavBox.Text = "zebra";
+                Fixture.Call(pane, "textBox_KeyDown", pane.NavBox, new KeyEventArgs(Keys.Return));
+                Fixture.Call(pane, "OnEnter", EventArgs.Empty);
+                Assert.False(Mediator.ControlF[7].Enabled);
+                pane.NavBox.Text = "do?";
+                Fixture.Call(pane, "textBox_KeyDown", pane.NavBox, new KeyEventArgs(Keys.Return));
+                Assert.True(Mediator.ControlF[7].Enabled);
+            }
         }
 
         [Fact]
