@@ -50,14 +50,15 @@ namespace Ixvetra.Tests
             StringWriter console = new StringWriter();
             string folder = Generate(model,
                 "template Parts(complex root) {\n" +
-                "generate($parts.txt$) {for(i; root->\"has\"; $, $) { i }}\n" +
-                "generate($ref.txt$) { root[referent] Cost () }\n" +
+                "generate($parts.txt$) {for(i; root->\"has\"; $, $) { i $ of $ root }}\n" +
+                "generate($ref.txt$) { root[referent] Cost (complex root) }\n" +
                 "}\n" +
-                "template Cost() { $ 1$$$ }\n",
+                "template Cost(complex c) { $ 1$$ $ c }\n",
                 "Parts", new List<object> { model.FindComplex("car") }, console);
 
-            Assert.Equal("wheel, door", File.ReadAllText(Path.Combine(folder, "parts.txt")));
-            Assert.Equal("A car 1$", File.ReadAllText(Path.Combine(folder, "ref.txt")));
+            // The For body sees the template's parameter, and a call passes its arguments.
+            Assert.Equal("wheel of car, door of car", File.ReadAllText(Path.Combine(folder, "parts.txt")));
+            Assert.Equal("A car 1$ car", File.ReadAllText(Path.Combine(folder, "ref.txt")));
             string[] lines = console.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Contains("Generating 'parts.txt'... Ok", lines);
             Assert.Contains("Generating 'ref.txt'... Ok", lines);

@@ -106,19 +106,20 @@ namespace Ixvetra.Generator
         }
         
         /// <summary>
-        /// Looks only in the innermost scope, so a For body sees its iterator but not the variables
-        /// of the enclosing template.
+        /// Looks from the innermost scope outwards, so a For body sees its iterator and the
+        /// variables of the enclosing loops and template.
         /// </summary>
         private object GetVariable(string name)
         {            
-            Dictionary<string, object> content = variables.Peek();
-            
-            if (!content.ContainsKey(name))
+            foreach (Dictionary<string, object> content in variables)
             {
-                throw new Exception(string.Format("Variable {0} is not declared", name));
+                if (content.ContainsKey(name))
+                {
+                    return content[name];
+                }
             }
             
-            return content[name];
+            throw new Exception(string.Format("Variable {0} is not declared", name));
         }
         
         private void OpenTextWriter(string name)
@@ -138,8 +139,7 @@ namespace Ixvetra.Generator
         }
         
         /// <summary>
-        /// Both file and string writers pass through here, so "Ok" is also printed after each local
-        /// text.
+        /// Closes a file writer and reports it done; local text pops its own buffer.
         /// </summary>
         private void CloseTextWriter()
         {
@@ -260,14 +260,18 @@ namespace Ixvetra.Generator
             AstNonTerminal template = group.GetTemplate(templateName);
             AstNonTerminal templateParameters = template.FindNonTerminal("Parameters");
             
-            // Only the argument count is checked; the called template then gets an empty list, so
-            // all of its parameters are null.
+            // Only the argument count is checked; each argument names a variable of the caller,
+            // whose value the called template gets in that place.
             if (parameters.Nodes.Count != templateParameters.Nodes.Count)
             {
                 throw new Exception(string.Format("Call of template '{0}' must have {1} parameters instead of {2}", templateName, templateParameters.Nodes.Count, parameters.Nodes.Count));
             }
             
             List<object> values = new List<object>();
+            foreach (AstNode node in parameters.Nodes)
+            {
+                values.Add(GetVariable(((AstNonTerminal)node).FindValue("Variable")));
+            }
             
             ProcessTemplate(template, values);
         }
@@ -284,7 +288,7 @@ namespace Ixvetra.Generator
             
             string text = GetLocalText();
             
-            CloseTextWriter();
+            textWriters.Pop().Close();
             
             return text;
         }
@@ -318,8 +322,18 @@ namespace Ixvetra.Generator
             string path = ProcessLocalText(generate.FindNonTerminal("TextStatements"));
             
             OpenTextWriter(path);
+            TextWriter writer = textWriters.Peek();
             
-            ProcessStatements(generate.FindNonTerminal("Statements"));
+            try
+            {
+                ProcessStatements(generate.FindNonTerminal("Statements"));
+            }
+            catch
+            {
+                // The file is closed, though not reported done, when its body fails.
+                writer.Close();
+                throw;
+            }
             
             CloseTextWriter();
         }

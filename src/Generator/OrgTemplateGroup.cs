@@ -27,11 +27,11 @@ namespace Ixvetra.Generator
         
         /// <summary>
         /// FileMode.Open throws if the file is absent, so a missing template fails here, not during
-        /// parsing.
+        /// parsing. The file is opened for reading only.
         /// </summary>
         public override Stream GetStream(string name)
         {
-            return new FileStream(Path.Combine(directory, name), FileMode.Open);
+            return new FileStream(Path.Combine(directory, name), FileMode.Open, FileAccess.Read);
         }
     }
     
@@ -61,11 +61,18 @@ namespace Ixvetra.Generator
         public void Parse(string templateName)
         {
             Stream stream = provider.GetStream(templateName);
-            Scanner scanner = new Scanner(stream);
-            Parser parser = new Parser(scanner);
-            parser.Parse();
-            // The stream is closed only after a successful parse; if Parse throws, it stays open.
-            stream.Close();
+            Parser parser;
+            try
+            {
+                Scanner scanner = new Scanner(stream);
+                parser = new Parser(scanner);
+                parser.Parse();
+            }
+            finally
+            {
+                // The stream is closed also when Parse throws.
+                stream.Close();
+            }
             
             AstNonTerminal templateGroup = parser.TemplateGroup;
             
