@@ -68,6 +68,13 @@ namespace Ixvetra.Monograph
         
         private SizeF RemeasureText(Graphics g, string text, Font font)
         {
+            // The image of the last measure goes, as the picture may have changed or been removed.
+            if (picture != null)
+            {
+                picture.Dispose();
+                picture = null;
+            }
+
             if (complex.Picture != null)
             {
 
