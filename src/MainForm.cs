@@ -86,14 +86,16 @@ namespace Ixvetra
 
 		/// <summary>
 		/// Keeps Mediator.Panes in step with what is shown: the old pane is unregistered before
-		/// removal, the new one registered before it is added. Every pane must implement IMediable
-		/// or the casts throw.
+		/// removal and disposed after it, the new one registered before it is added. Every pane
+		/// must implement IMediable or the casts throw.
 		/// </summary>
 		private void SetSplitterPanel(SplitterPanel splitterPanel, Control pane)
 		{
 			Control oldPane = GetSplitterPanel(splitterPanel);
 			Mediator.Panes.Remove((IMediable)oldPane);
 			splitterPanel.Controls.Clear();
+			if (oldPane != null)
+				oldPane.Dispose();
 			if (pane != null)
 			{
 				Mediator.Panes.Add((IMediable)pane);
@@ -158,7 +160,7 @@ namespace Ixvetra
 
 		/// <summary>
 		/// The console and the split panes share the same area, so exactly one of them is visible.
-		/// The active pane is remembered so focus returns to it on closing.
+		/// The active pane, if any, is remembered so focus returns to it on closing.
 		/// </summary>
 		private void CmdToggleConsole()
 		{
@@ -166,7 +168,8 @@ namespace Ixvetra
 			{
 				consoleBox.Visible = false;
 				splitContainer.Visible = true;
-				currentPanel.Focus();
+				if (currentPanel != null)
+					currentPanel.Focus();
 			}
 			else
 			{

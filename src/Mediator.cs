@@ -279,8 +279,11 @@ namespace Ixvetra
         /// <param name="complex">the complex to be shown.</param>
         public static void ShowComplex(IMediable pane, OrgComplex complex)
         {
-            // This throws if no pane has subscribed to ComplexShowing, since the event field is
-            // then null.
+            // With no pane subscribed to ComplexShowing there is nobody to show it.
+            if (ComplexShowing == null) {
+                return;
+            }
+
             System.Delegate[] items = ComplexShowing.GetInvocationList();
             foreach (EventHandler<ComplexEventArgs> item in items) {
                 // A handler is skipped when its target object is the asking pane, so a pane does

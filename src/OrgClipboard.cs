@@ -43,8 +43,8 @@ namespace Ixvetra
             {
                 foreach (String fileName in Clipboard.GetFileDropList())
                 {
-                    string extension = Path.GetExtension(fileName);
-                    // The extension test is case-sensitive, so ".JPG" or ".PNG" files are skipped.
+                    // The extension test ignores case, so ".JPG" or ".PNG" files are taken too.
+                    string extension = Path.GetExtension(fileName).ToLowerInvariant();
                     if (extension == ".jpg" || extension == ".jpeg" || extension == ".bmp" || extension == ".gif" || extension == ".png")
                     {
                         OrgComplexData data = new OrgComplexData();
@@ -58,9 +58,10 @@ namespace Ixvetra
             {
                 MemoryStream stream = new MemoryStream();
                 // The clipboard image is stored as BMP bytes.
-                Clipboard.GetImage().Save(stream, ImageFormat.Bmp);
+                using (Image image = Clipboard.GetImage())
+                    image.Save(stream, ImageFormat.Bmp);
                 OrgComplexData data = new OrgComplexData();
-                data.Picture = stream.GetBuffer();
+                data.Picture = stream.ToArray();
                 data.Name = "Image " + data.Picture.GetHashCode().ToString();
                 datas.Add(data);
             }

@@ -55,8 +55,12 @@ namespace Ixvetra
         void UpdatePicture()
         {
             // The stream is left open because GDI+ needs it for as long as the image is in use.
+            // The image it replaces is disposed.
+            Image picture = this.pictureBox.Image;
             this.pictureBox.Image = this.complex.Picture == null ? null :
                 Image.FromStream(new MemoryStream(this.complex.Picture));
+            if (picture != null)
+                picture.Dispose();
         }
 
         void pictureBox_DoubleClick(object sender, EventArgs e)
@@ -70,9 +74,18 @@ namespace Ixvetra
             if (this.openPictureForm.ShowDialog(this) == DialogResult.OK)
             {
                 // The picture goes straight into the complex. It does not set hasChanges and does
-                // not wait for F2.
+                // not wait for F2. A file that is no picture gives the old picture back.
+                byte[] picture = this.complex.Picture;
                 this.complex.Picture = File.ReadAllBytes(this.openPictureForm.FileName);
-                this.UpdatePicture();
+                try
+                {
+                    this.UpdatePicture();
+                }
+                catch (ArgumentException ex)
+                {
+                    this.complex.Picture = picture;
+                    Mediator.Error(ex);
+                }
             }
         }
 

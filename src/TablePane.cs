@@ -193,9 +193,13 @@ namespace Ixvetra
             var new_list = halfs.Count > 0 ? Mediator.Model.FindComplexes(halfs, null, 1000) : new List<OrgComplex>();
             foreach (var o in new_list)
             {
+                // An item already listed is not walked again, so a cycle of links ends the
+                // recursion. Each level is capped at 1000 items.
+                if (list.Contains(o))
+                {
+                    continue;
+                }
                 list.Add(o);
-                // Recursion stops only where a search finds nothing. A cycle of links would
-                // recurse without end. Each level is capped at 1000 items.
                 GetDimensionR(query, o, list);
             }
         }
@@ -375,7 +379,11 @@ namespace Ixvetra
             {
                 sb.AppendLine(complex.Name);
             }
-            Clipboard.SetText(sb.ToString());
+            // An empty cell leaves the clipboard as it is, since it takes no empty text.
+            if (sb.Length > 0)
+            {
+                Clipboard.SetText(sb.ToString());
+            }
         }
 
         /// <summary>
@@ -387,7 +395,9 @@ namespace Ixvetra
             {
                 // The key path is per model name under the common application data key, so each
                 // model keeps its own query texts.
-                using (var regMe = Application.CommonAppDataRegistry.CreateSubKey(Mediator.Model.GetName()).CreateSubKey("TablePane"))
+                using (var regApp = Application.CommonAppDataRegistry)
+                using (var regModel = regApp.CreateSubKey(Mediator.Model.GetName()))
+                using (var regMe = regModel.CreateSubKey("TablePane"))
                 {
                     // A null subkey leaves the texts unsaved. Registry errors are swallowed, so
                     // saving never interrupts an update.
@@ -413,7 +423,9 @@ namespace Ixvetra
         {
             try
             {
-                using (var regMe = Application.CommonAppDataRegistry.CreateSubKey(Mediator.Model.GetName()).CreateSubKey("TablePane"))
+                using (var regApp = Application.CommonAppDataRegistry)
+                using (var regModel = regApp.CreateSubKey(Mediator.Model.GetName()))
+                using (var regMe = regModel.CreateSubKey("TablePane"))
                 {
                     if (regMe == null)
                     {

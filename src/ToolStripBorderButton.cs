@@ -7,10 +7,10 @@ namespace Ixvetra
 	{
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			// The etched border is drawn before the base paint, so the button's own background and
-			// text are painted over it.
-			ControlPaint.DrawBorder3D(e.Graphics, new Rectangle(0, 0, Width, Height), Border3DStyle.Etched);
+			// The etched border is drawn after the base paint, so the button's own background
+			// does not cover it.
 			base.OnPaint(e);
+			ControlPaint.DrawBorder3D(e.Graphics, new Rectangle(0, 0, Width, Height), Border3DStyle.Etched);
 		}
 	}
 }

@@ -357,7 +357,9 @@ namespace Ixvetra
 				if (subnode is ComplexTreeNode)
 					sb.AppendLine(subnode.Text);
 			}
-			Clipboard.SetText(sb.ToString());
+			// No names shown leave the clipboard as it is, since it takes no empty text.
+			if (sb.Length > 0)
+				Clipboard.SetText(sb.ToString());
 		}
 
 		private void CmdUp()
@@ -621,7 +623,9 @@ namespace Ixvetra
 			{
 				// Settings are kept per model name under the TreePane subkey; any registry error
 				// is ignored.
-				using (Microsoft.Win32.RegistryKey rkey = Application.CommonAppDataRegistry.CreateSubKey(Mediator.Model.GetName()).CreateSubKey("TreePane"))
+				using (Microsoft.Win32.RegistryKey appKey = Application.CommonAppDataRegistry)
+				using (Microsoft.Win32.RegistryKey modelKey = appKey.CreateSubKey(Mediator.Model.GetName()))
+				using (Microsoft.Win32.RegistryKey rkey = modelKey.CreateSubKey("TreePane"))
 				{
 					if (rkey == null) return;
 					rkey.SetValue("Arrow", this.textBox.Text);
@@ -636,7 +640,9 @@ namespace Ixvetra
 		{
 			try
 			{
-				using (Microsoft.Win32.RegistryKey rkey = Application.CommonAppDataRegistry.CreateSubKey(Mediator.Model.GetName()).CreateSubKey("TreePane"))
+				using (Microsoft.Win32.RegistryKey appKey = Application.CommonAppDataRegistry)
+				using (Microsoft.Win32.RegistryKey modelKey = appKey.CreateSubKey(Mediator.Model.GetName()))
+				using (Microsoft.Win32.RegistryKey rkey = modelKey.CreateSubKey("TreePane"))
 				{
 					if (rkey == null) return;
 					// A missing value leaves the text box text null.

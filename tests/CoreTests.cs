@@ -39,6 +39,12 @@ namespace Ixvetra.Tests
                 form.FunctionLine.AltF[4].Call();
                 Assert.Equal("unnamed.klm", Mediator.Model.GetName());
                 Assert.Equal("Ixvetra - unnamed.klm", form.Text);
+
+                // The console [Alt+F11] opens and closes also while no pane holds the focus.
+                form.ActiveControl = form.CommandLine;
+                form.FunctionLine.AltF[10].Call();
+                form.FunctionLine.AltF[10].Call();
+                Assert.True(split.Visible);
             }
             finally
             {

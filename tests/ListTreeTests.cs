@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -142,8 +144,10 @@ namespace Ixvetra.Tests
 
             // Shift+Insert on tail, not yet expanded, pastes "name=referent" lines as linked
             // children; Ctrl+C then copies the names shown, not the placeholder of unloaded ones.
+            // Before the paste tail shows no names, and Ctrl+C leaves the clipboard as it is.
             tree.SelectedNode = root.Nodes[0];
             Clipboard.SetText("fur=soft" + Environment.NewLine + "tuft");
+            Fixture.Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Control | Keys.C));
             Fixture.Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Shift | Keys.Insert));
             Assert.Equal("soft", model.FindComplex("fur").Referent);
             Assert.Equal(new[] { "tuft", "fur" }, model.FindComplexes(new OrgStub(model.FindComplex("tail"), model.FindComplex("has"), true), null, 9).Select(i => i.Name));
@@ -157,6 +161,15 @@ namespace Ixvetra.Tests
             Assert.Equal(new[] { "leg", "tail" }, root.Nodes.Cast<TreeNode>().Select(i => i.Text));
             Assert.Equal("tail", tree.SelectedNode.Text);
             Assert.Equal(new[] { "leg", "tail" }, model.FindComplexes(new OrgStub(model.FindComplex("dog"), model.FindComplex("has"), true), null, 9).Select(i => i.Name));
+
+            // Picture files on the clipboard are pasted with their bytes, whatever the case of the
+            // extension.
+            string file = Path.Combine(Path.GetTempPath(), "fox.PNG");
+            File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
+            Clipboard.SetFileDropList(new StringCollection { file });
+            Fixture.Call(pane, "treeView_KeyDown", tree, new KeyEventArgs(Keys.Shift | Keys.Insert));
+            Assert.Equal(new byte[] { 1, 2, 3 }, model.FindComplex("fox.PNG").Picture);
+            File.Delete(file);
         }
 
         [Fact]

@@ -112,6 +112,9 @@ namespace Ixvetra.Tests
 
             Fixture.Key(grid, Keys.Delete);
             Assert.Equal("", grid[0, 0].FormattedValue);
+            // Copy of the empty cell leaves the clipboard as it is.
+            Fixture.Key(grid, Keys.Control | Keys.C);
+            Assert.Equal("has" + System.Environment.NewLine + "needs" + System.Environment.NewLine, Clipboard.GetText());
             Assert.False(Linked(model, "car", "has", "wheel"));
             Assert.False(Linked(model, "car", "needs", "wheel"));
             Assert.True(Linked(model, "car", "has", "door"));
@@ -153,6 +156,11 @@ namespace Ixvetra.Tests
             // one flat search. "@7" is past the three arguments, so it names a complex.
             DataGridView grid = Query(pane, "vehicle", "(is) part", "(is) @0", "@2 () @7");
             Assert.Equal(new[] { "vehicle: wheel | door", "car:  | ", "van:  | ", "bike: likes | likes" }, Shown(grid));
+
+            // A cycle of links ends the walk where it comes back to a complex already listed.
+            Fixture.Link(model, "vehicle", "is", "van");
+            grid = Query(pane, "vehicle", "(is) part", "(is) @0", "@2 () @7");
+            Assert.Equal(new[] { "vehicle: wheel | door", "car:  | ", "van:  | ", "vehicle:  | ", "bike: likes | likes" }, Shown(grid));
         }
     }
 }
