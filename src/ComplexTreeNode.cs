@@ -15,7 +15,7 @@ namespace Ixvetra
 		/// <summary>
 		/// Whether the children are loaded.
 		/// </summary>
-		public bool Children { get; private set; }
+		public bool ChildrenLoaded { get; private set; }
 
 		public ComplexTreeNode()
 		{
@@ -49,7 +49,7 @@ namespace Ixvetra
 			foreach( OrgComplex complex in Mediator.Model.FindComplexes(new OrgStub(Complex, arrow), null, OrgFields.All) )
 				if( !Find(complex) )
 					Nodes.Add(new ComplexTreeNode(complex, arrow));
-			Children= true;
+			ChildrenLoaded= true;
 		}
 
 		bool Find(OrgComplex complex)

@@ -289,7 +289,7 @@ namespace Ixvetra
 			return base.ProcessKeyPreview(ref m);
 		}
 
-		void ListPanel_Load(object sender, EventArgs e)
+		void ListPane_Load(object sender, EventArgs e)
 		{
 			CmdUpdateList();
 		}
@@ -507,7 +507,7 @@ namespace Ixvetra
 			this.Controls.Add(this.navBox);
 			this.Name = "ListPane";
 			this.Size = new System.Drawing.Size(312, 447);
-			this.Load += new System.EventHandler(this.ListPanel_Load);
+			this.Load += new System.EventHandler(this.ListPane_Load);
 			((System.ComponentModel.ISupportInitialize)(this.gridBox)).EndInit();
 			this.ResumeLayout(false);
 			this.PerformLayout();

@@ -45,13 +45,13 @@ namespace Ixvetra
         /// </summary>
         public override bool Equals(object obj)
         {
-            MemoryComplex pair = obj as MemoryComplex;
-            if (ReferenceEquals(pair, null))
+            MemoryComplex other = obj as MemoryComplex;
+            if (ReferenceEquals(other, null))
             {
                 return false;
             }
             
-            return ReferenceEquals(data, pair.data);
+            return ReferenceEquals(data, other.data);
         }
     }
 }

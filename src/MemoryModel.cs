@@ -378,10 +378,10 @@ namespace Ixvetra
         {
             // Looks the link up by its members, because the argument may be a different instance
             // from the stored one.
-            OrgLink link2 = this.links.Find(i => i.Actor == link.Actor && i.Ingress == link.Ingress && i.Resistor == link.Resistor);
-            if (link2 == null)
+            OrgLink stored = this.links.Find(i => i.Actor == link.Actor && i.Ingress == link.Ingress && i.Resistor == link.Resistor);
+            if (stored == null)
                 return false;
-            this.links.Remove(link2);
+            this.links.Remove(stored);
             return true;
         }
 
@@ -470,7 +470,7 @@ namespace Ixvetra
             XmlNode xmlModel = xml.AppendChild(xdm.CreateElement("Model"));
             XmlNode xmlElements = xmlModel.AppendChild(xdm.CreateElement("Elements"));
 
-            Dictionary<OrgComplexData, int> ie = new Dictionary<OrgComplexData, int>();
+            Dictionary<OrgComplexData, int> indexes = new Dictionary<OrgComplexData, int>();
             int i = 0;
             foreach (OrgComplexData data in this.datas)
             {
@@ -496,7 +496,7 @@ namespace Ixvetra
 
                 // Numbers are given in the same order the elements are written, so they match the
                 // positions Load reads back.
-                ie[data] = i;
+                indexes[data] = i;
                 i++;
             }
 
@@ -511,9 +511,9 @@ namespace Ixvetra
 
                 // Every link member must be a MemoryComplex whose data is in datas. Otherwise the
                 // cast or the dictionary lookup throws.
-                xmlActor.InnerText = ie[((MemoryComplex)link.Actor).Data].ToString();
-                xmlIngress.InnerText = ie[((MemoryComplex)link.Ingress).Data].ToString();
-                xmlResistor.InnerText = ie[((MemoryComplex)link.Resistor).Data].ToString();
+                xmlActor.InnerText = indexes[((MemoryComplex)link.Actor).Data].ToString();
+                xmlIngress.InnerText = indexes[((MemoryComplex)link.Ingress).Data].ToString();
+                xmlResistor.InnerText = indexes[((MemoryComplex)link.Resistor).Data].ToString();
             }
 
             xdm.Save(file);

@@ -23,10 +23,10 @@ namespace Ixvetra
         /// </summary>
         public void RemoveProperty(string name)
         {
-            PropertyDescriptor pb = properties.Find(name, false);
-            if (pb != null)
+            PropertyDescriptor descriptor = properties.Find(name, false);
+            if (descriptor != null)
             {
-                properties.Remove(pb);
+                properties.Remove(descriptor);
             }
             else
             {
@@ -42,11 +42,11 @@ namespace Ixvetra
 
         private object GetPropertyValue(string name)
         {
-            PropertyDescriptor pb = properties.Find(name, false);
-            if (pb != null)
+            PropertyDescriptor descriptor = properties.Find(name, false);
+            if (descriptor != null)
             {
                 // PropertyDesc ignores the component, so null can be passed.
-                return pb.GetValue(null);
+                return descriptor.GetValue(null);
             }
             else
             {
@@ -55,10 +55,10 @@ namespace Ixvetra
         }
         private void SetPropertyValue(string name, object value)
         {
-            PropertyDescriptor pb = properties.Find(name, false);
-            if (pb != null)
+            PropertyDescriptor descriptor = properties.Find(name, false);
+            if (descriptor != null)
             {
-                pb.SetValue(null, value);
+                descriptor.SetValue(null, value);
             }
             else
             {

@@ -18,21 +18,21 @@ namespace Ixvetra
             List<OrgComplexData> datas = new List<OrgComplexData>();
             if (Clipboard.ContainsText())
             {
-                StringReader read = new StringReader(Clipboard.GetText());
+                StringReader reader = new StringReader(Clipboard.GetText());
                 while (true)
                 {
-                    string buffer = read.ReadLine();
-                    if (buffer == null)
+                    string line = reader.ReadLine();
+                    if (line == null)
                         break;
                     OrgComplexData data = new OrgComplexData();
                     // The name is the text before the first '=' and the referent the text up to
                     // the next '='. Anything after that is dropped. Example: "a=b=c" gives name
                     // "a" and referent "b".
-                    string[] splited = buffer.Split('=');
-                    if (splited.Length > 0)
-                        data.Name = splited[0];
-                    if (splited.Length > 1)
-                        data.Referent = splited[1];
+                    string[] parts = line.Split('=');
+                    if (parts.Length > 0)
+                        data.Name = parts[0];
+                    if (parts.Length > 1)
+                        data.Referent = parts[1];
                     // Split always returns at least one part, so Name is set here. Blank and
                     // whitespace-only lines are skipped.
                     if (data.Name.Trim().Length > 0)

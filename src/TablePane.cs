@@ -110,15 +110,15 @@ namespace Ixvetra
                 // column.
                 var items = new object[columnComplexes.Count];
                 {
-                    for (var index1 = 0; index1 < columnComplexes.Count; index1++)
+                    for (var columnIndex = 0; columnIndex < columnComplexes.Count; columnIndex++)
                     {
                         // The cell query is bound as @0 = table item, @1 = column item, @2 = row
                         // item. The edit handler passes the same order, so a cell shows what an
                         // edit of that cell adds or removes.
-                        var halfs = GetHalfs(cellBox.Text, tableComplex, columnComplexes[index1], rowComplex);
+                        var halfs = GetHalfs(cellBox.Text, tableComplex, columnComplexes[columnIndex], rowComplex);
                         // An empty query result gives an empty collection rather than a search
                         // without criteria. Each cell is capped at 10 items.
-                        items[index1] = halfs.Count > 0 ? new OrgComplexCollection(Mediator.Model.FindComplexes(halfs, null, 10)) : new OrgComplexCollection();
+                        items[columnIndex] = halfs.Count > 0 ? new OrgComplexCollection(Mediator.Model.FindComplexes(halfs, null, 10)) : new OrgComplexCollection();
                     }
                 }
                 var row = new DataGridViewComplexRow(rowComplex);
@@ -444,9 +444,9 @@ namespace Ixvetra
         }
 
         /// <summary>
-        /// ツリービューを初期化します。
+        /// 格子ビューを初期化します。
         /// </summary>
-        private void InitializeTreeView()
+        private void InitializeGridView()
         {
             gridView = new DataGridView();
             gridView.AllowUserToAddRows = false;
@@ -464,7 +464,7 @@ namespace Ixvetra
             gridView.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             gridView.TabStop = true;
             gridView.TabIndex = 0;
-            gridView.KeyDown += treeView_KeyDown;
+            gridView.KeyDown += gridView_KeyDown;
             gridView.CellBeginEdit += gridView_CellBeginEdit;
             gridView.CellEndEdit += gridView_CellEndEdit;
             Controls.Add(gridView);
@@ -535,9 +535,9 @@ namespace Ixvetra
         }
 
         /// <summary>
-        /// ツリービューでキーを押したときのイベント処理です。
+        /// 格子ビューでキーを押したときのイベント処理です。
         /// </summary>
-        private void treeView_KeyDown(object sender, KeyEventArgs e)
+        private void gridView_KeyDown(object sender, KeyEventArgs e)
         {
             // Enterで編集するのを阻止できない。ので、F2に変更する。
             switch (e.KeyData)
@@ -653,7 +653,7 @@ namespace Ixvetra
             }
             InitializeTextBox();
             // The grid is placed below cellBox, so the text boxes must exist first.
-            InitializeTreeView();
+            InitializeGridView();
             // Saved texts are loaded before the first update, so the pane opens showing the last
             // table for this model.
             LoadConfig();

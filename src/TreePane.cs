@@ -106,7 +106,7 @@ namespace Ixvetra
 		{
 			if (this.arrow == null || e.Link.Ingress != this.arrow.Ingress) return;
 			List<ComplexTreeNode> nodes = this.FindNodes(this.arrow.IsFore ? e.Link.Actor : e.Link.Resistor);
-			nodes.ForEach(delegate(ComplexTreeNode i) { if (i.Children) i.UpdateChildren(this.arrow); });
+			nodes.ForEach(delegate(ComplexTreeNode i) { if (i.ChildrenLoaded) i.UpdateChildren(this.arrow); });
 		}
 
 		/// <summary>
@@ -243,15 +243,15 @@ namespace Ixvetra
 			// Needs a name part and at most one of the A or R parts; when both are empty the
 			// lookup below searches for the R part.
 			if (nav.N.Length <= 0 || ((nav.A.Length > 0) ? 1 : 0) + ((nav.R.Length > 0) ? 1 : 0) > 1) return;
-			OrgComplex arrowComplex = Mediator.Model.FindComplex(nav.A.Length > 0 ? nav.A : nav.R);
-			OrgComplex actorComplex = Mediator.Model.FindComplex(nav.N);
-			if (arrowComplex == null || actorComplex == null) return;
+			OrgComplex rootComplex = Mediator.Model.FindComplex(nav.A.Length > 0 ? nav.A : nav.R);
+			OrgComplex ingressComplex = Mediator.Model.FindComplex(nav.N);
+			if (rootComplex == null || ingressComplex == null) return;
 			// The link direction follows which part was given: an A part makes a fore arrow, an R
 			// part a reverse one.
-			this.arrow = new OrgArrow(actorComplex, nav.A.Length > 0);
+			this.arrow = new OrgArrow(ingressComplex, nav.A.Length > 0);
 			// The clause is saved only once both concepts have been found.
 			this.SaveConfig();
-			this.treeView.Nodes.Add(new ComplexTreeNode(arrowComplex, this.arrow));
+			this.treeView.Nodes.Add(new ComplexTreeNode(rootComplex, this.arrow));
 			// Focus moves only if the pane already had it, so a complex shown from another pane
 			// does not pull focus.
 			if (this.ContainsFocus) this.treeView.Focus();
@@ -408,7 +408,7 @@ namespace Ixvetra
 				{
 					AddLinkCommand cmd = new AddLinkCommand(new OrgLink(node.Complex, this.arrow, complex));
 					// Loaded children get the node from the LinkAdded event.
-					if (Mediator.Do(cmd) && !node.Children)
+					if (Mediator.Do(cmd) && !node.ChildrenLoaded)
 					{
 						node.Nodes.Add(new ComplexTreeNode(complex, this.arrow));
 					}
@@ -559,7 +559,7 @@ namespace Ixvetra
 			ComplexTreeNode node = e.Node as ComplexTreeNode;
 			if (node == null) return;
 			// Children are loaded only on first expand, using the current arrow.
-			if (!node.Children)
+			if (!node.ChildrenLoaded)
 			{
 				node.UpdateChildren(this.arrow);
 			}

@@ -280,23 +280,23 @@ namespace Ixvetra.Bigraph
         /// <summary>
         /// Adds links from stub node to complex node.
         /// </summary>
-        /// <param name="stub">The stub node.</param>
-        /// <param name="complex">The complex node.</param>
-        private void CmdAddLinks(StubNode stub, ComplexNode complex)
+        /// <param name="stubNode">The stub node.</param>
+        /// <param name="complexNode">The complex node.</param>
+        private void CmdAddLinks(StubNode stubNode, ComplexNode complexNode)
         {
-            foreach (OrgStub stub1 in stub.Stubs) {
+            foreach (OrgStub stub in stubNode.Stubs) {
                 // A stub never links back to its own complex; that stub is skipped while the
                 // others are still linked.
-                if (stub1.Complex == complex.Complex) {
+                if (stub.Complex == complexNode.Complex) {
                     continue;
                 }
                 // Each link goes through Mediator.Do, so every one becomes its own undoable step
                 // and raises LinkAdded to all panes.
-                Mediator.Do(new AddLinkCommand(new OrgLink(stub1, complex.Complex)));
+                Mediator.Do(new AddLinkCommand(new OrgLink(stub, complexNode.Complex)));
             }
 
             // The stub node is joined to the complex even when none of its stubs could be linked.
-            stub.JoinOut(complex);
+            stubNode.JoinOut(complexNode);
         }
 
         /// <summary>
@@ -307,20 +307,20 @@ namespace Ixvetra.Bigraph
         {
             IngressEdge ingressEdge = item as IngressEdge;
             if (ingressEdge != null) {                
-                StubNode stub = ingressEdge.Node1 as StubNode;
-                ComplexNode complex = ingressEdge.Node2 as ComplexNode;
+                StubNode stubNode = ingressEdge.Node1 as StubNode;
+                ComplexNode complexNode = ingressEdge.Node2 as ComplexNode;
 
                 // Only edges with no ingress that run from a stub to a complex are removed. Other
                 // edges are ignored.
-                if (ingressEdge.Ingress == null && stub != null && complex != null) {
-                    foreach (OrgStub stub1 in stub.Stubs) {
-                        Mediator.Do(new RemoveLinkCommand(new OrgLink(stub1, complex.Complex)));
+                if (ingressEdge.Ingress == null && stubNode != null && complexNode != null) {
+                    foreach (OrgStub stub in stubNode.Stubs) {
+                        Mediator.Do(new RemoveLinkCommand(new OrgLink(stub, complexNode.Complex)));
                     }
 
                     // After unjoining, focus moves to the complex so the key bar has a sensible
                     // item to work with.
-                    stub.UnjoinOut(complex);
-                    complex.Focused = true;
+                    stubNode.UnjoinOut(complexNode);
+                    complexNode.Focused = true;
                 }
             }
         }
@@ -460,8 +460,8 @@ namespace Ixvetra.Bigraph
         {
             // Every node for the complex is flagged, because the same complex may appear more than
             // once in the view.
-            foreach (ComplexNode node1 in view.Items.FindAll<ComplexNode>(i => i.Complex == e.Complex)) {
-                node1.Remeasure = true;
+            foreach (ComplexNode node in view.Items.FindAll<ComplexNode>(i => i.Complex == e.Complex)) {
+                node.Remeasure = true;
             }
         }
 
@@ -472,11 +472,11 @@ namespace Ixvetra.Bigraph
 
         private void Mediator_ComplexRemoved(object sender, ComplexEventArgs e)
         {
-            foreach (ComplexNode node1 in view.Items.FindAll<ComplexNode>(i => i.Complex == e.Complex)) {
+            foreach (ComplexNode node in view.Items.FindAll<ComplexNode>(i => i.Complex == e.Complex)) {
                 // Each node is collapsed before removal so that its expanded neighbours are
                 // cleared with it.
-                node1.Collapse();
-                node1.Remove();
+                node.Collapse();
+                node.Remove();
             }
         }
 

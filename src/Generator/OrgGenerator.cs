@@ -301,9 +301,9 @@ namespace Ixvetra.Generator
         {
             OrgComplex complex = ProcessComplex(value.FindNonTerminal("Complex"), null, false)[0];
             
-            string notReferent = value.FindValue("Referent");
+            string referent = value.FindValue("Referent");
             
-            if (notReferent != null && complex.Referent != null)
+            if (referent != null && complex.Referent != null)
             {
                 GetTextWriter().Write(complex.Referent);
             }
@@ -402,12 +402,12 @@ namespace Ixvetra.Generator
 
                 AstNonTerminal referenceComplex = reference.FindNonTerminal("Complex");
 
-                OrgComplex obj = ProcessVariableOrConstant(referenceComplex);
+                OrgComplex ingress = ProcessVariableOrConstant(referenceComplex);
                 bool direction = ProcessDirection(reference);
 
                 // Finds the complexes linked to the source through the given ingress in the given
                 // direction.
-                List<OrgComplex> result = Mediator.Model.FindComplexes(new OrgStub(list[0], obj, direction), null, OrgFields.All);
+                List<OrgComplex> result = Mediator.Model.FindComplexes(new OrgStub(list[0], ingress, direction), null, OrgFields.All);
                 
                 // Recursion passes the found list on, so the next Reference in the chain starts
                 // from that result.

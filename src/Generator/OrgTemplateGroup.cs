@@ -58,9 +58,9 @@ namespace Ixvetra.Generator
         /// Adds every Template node of the file to the shared dictionary, so several files can be
         /// parsed into one group.
         /// </summary>
-        public void Parse(string templateName)
+        public void Parse(string fileName)
         {
-            Stream stream = provider.GetStream(templateName);
+            Stream stream = provider.GetStream(fileName);
             Parser parser;
             try
             {
@@ -73,8 +73,6 @@ namespace Ixvetra.Generator
                 // The stream is closed also when Parse throws.
                 stream.Close();
             }
-            
-            AstNonTerminal templateGroup = parser.TemplateGroup;
             
             // A file whose root is not a TemplateGroup adds nothing and raises no error.
             if (parser.TemplateGroup.Name != "TemplateGroup")

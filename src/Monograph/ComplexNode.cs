@@ -87,12 +87,12 @@ namespace Ixvetra.Monograph
                 // Picks a wrap width near the side of a square with twice the text's width and
                 // height, but at least EdgeLength; for example, 100 x 20 gives sqrt(8000) = 89, so
                 // 200 is used.
-                int n = (int)Math.Sqrt(size.Width * size.Height * 4);
-                if (n < EdgeLength)
+                int length = (int)Math.Sqrt(size.Width * size.Height * 4);
+                if (length < EdgeLength)
                 {
-                    n = EdgeLength;
+                    length = EdgeLength;
                 }
-                size = g.MeasureString(text, font, n);
+                size = g.MeasureString(text, font, length);
 
                 // The box is at least as wide as the picture, and the picture height is added
                 // below the text.
@@ -111,12 +111,12 @@ namespace Ixvetra.Monograph
             {
                 SizeF size = g.MeasureString(text, font);
                 
-                int n = (int)Math.Sqrt(size.Width * size.Height * 4);
-                if (n < EdgeLength)
+                int length = (int)Math.Sqrt(size.Width * size.Height * 4);
+                if (length < EdgeLength)
                 {
-                    n = EdgeLength;
+                    length = EdgeLength;
                 }
-                size = g.MeasureString(text, font, n);
+                size = g.MeasureString(text, font, length);
 
                 size.Width += 1;
                 

@@ -428,9 +428,9 @@ namespace Ixvetra.Monograph
         /// </summary>
         private void CmdDrop(PostfuseItem item)
         {
-            MonographNode bnode = item as MonographNode;
-            if (bnode != null)
-                bnode.Drop();
+            MonographNode node = item as MonographNode;
+            if (node != null)
+                node.Drop();
         }
 
         /// <summary>
@@ -438,9 +438,9 @@ namespace Ixvetra.Monograph
         /// </summary>
         private void CmdExpand(PostfuseItem item)
         {
-            MonographNode bnode = item as MonographNode;
-            if (bnode != null)
-                bnode.Expand();
+            MonographNode node = item as MonographNode;
+            if (node != null)
+                node.Expand();
 
             UpdateFunctions();
         }
@@ -450,9 +450,9 @@ namespace Ixvetra.Monograph
         /// </summary>
         private void CmdCollapse(PostfuseItem item)
         {
-            MonographNode bnode = item as MonographNode;
-            if (bnode != null)
-                bnode.Collapse();
+            MonographNode node = item as MonographNode;
+            if (node != null)
+                node.Collapse();
 
             UpdateFunctions();
         }
@@ -462,9 +462,9 @@ namespace Ixvetra.Monograph
         /// </summary>
         private void CmdToggle(PostfuseItem item)
         {
-            MonographNode bnode = item as MonographNode;
-            if (bnode != null)
-                bnode.Toggle();
+            MonographNode node = item as MonographNode;
+            if (node != null)
+                node.Toggle();
         }
 
         /// <summary>

@@ -27,16 +27,16 @@ namespace Ixvetra.Monograph
 			}
 			else if (nav is LinkClauseNavigator)
 			{
-				LinkClauseNavigator nav1 = nav as LinkClauseNavigator;
+				LinkClauseNavigator linkNav = nav as LinkClauseNavigator;
 				// Exactly one of the A and R parts must be set along with the name part; any other
 				// shape gives an empty list.
-				if (nav1.A.Length > 0 && nav1.N.Length > 0 && nav1.R.Length <= 0)
+				if (linkNav.A.Length > 0 && linkNav.N.Length > 0 && linkNav.R.Length <= 0)
 				{
-					return Mediator.Model.FindLinkedStubs(node.Complex, false, true, Wildcard.Wrap(nav1.A), Wildcard.Wrap(nav1.N), MaxSubitems);
+					return Mediator.Model.FindLinkedStubs(node.Complex, false, true, Wildcard.Wrap(linkNav.A), Wildcard.Wrap(linkNav.N), MaxSubitems);
 				}
-				else if (nav1.A.Length <= 0 && nav1.N.Length > 0 && nav1.R.Length > 0)
+				else if (linkNav.A.Length <= 0 && linkNav.N.Length > 0 && linkNav.R.Length > 0)
 				{
-					return Mediator.Model.FindLinkedStubs(node.Complex, true, false, Wildcard.Wrap(nav1.R), Wildcard.Wrap(nav1.N), MaxSubitems);
+					return Mediator.Model.FindLinkedStubs(node.Complex, true, false, Wildcard.Wrap(linkNav.R), Wildcard.Wrap(linkNav.N), MaxSubitems);
 				}
 			}
 			return new List<OrgStub>();
