@@ -80,7 +80,7 @@ namespace Ixvetra
             if (Wildcard.IsMask(c)) return true;
             complex = model.FindComplex(c);
             if (complex != null) return false;
-            c = '*' + c + '*';
+            c = Wildcard.AnyString + c + Wildcard.AnyString;
             return true;
         }
 
@@ -234,8 +234,7 @@ namespace Ixvetra
             List<ClauseNavigator> list = new List<ClauseNavigator>();
             // Synchronize may rewrite c and set complex, so a later Navigate call takes the
             // resolved branch.
-            bool sync = ClauseNavigator.Synchronize(model, ref c, ref complex);
-            if (sync)
+            if (ClauseNavigator.Synchronize(model, ref c, ref complex))
             {
                 foreach (OrgComplex i in model.FindComplexes(c, count))
                     list.Add(new ComplexClauseNavigator(i));

@@ -263,7 +263,7 @@ namespace Ixvetra
 		protected override void OnResize(EventArgs e)
 		{
 			for (int i = 0; i < FunctionBlock.MaxFunction; i++)
-				Items[i].Width = Width * (i + 1) / 12 - Width * i / 12;
+				Items[i].Width = Width * (i + 1) / FunctionBlock.MaxFunction - Width * i / FunctionBlock.MaxFunction;
 			base.OnResize(e);
 		}
 

@@ -78,14 +78,14 @@ namespace Ixvetra
 			foreach( OrgStub i in Mediator.Model.FindStubs(complex, true, false, null, 100) )
 			{
 				sb.Append(i.Arrow.ToString()+":" + Environment.NewLine);
-				sb.Append(string.Join(", ", Mediator.Model.FindComplexes(i, (string)null, 100).ConvertAll<string>(delegate (OrgComplex j) { return j.ToString(); }).ToArray()));
+				sb.Append(string.Join(", ", Mediator.Model.FindComplexes(i, null, 100).ConvertAll<string>(delegate (OrgComplex j) { return j.ToString(); }).ToArray()));
 				sb.Append(Environment.NewLine);
 				sb.Append(Environment.NewLine);
 			}
 			foreach( OrgStub i in Mediator.Model.FindStubs(complex, false, true, null, 100) )
 			{
 				sb.Append(i.Arrow.ToString()+":"+ Environment.NewLine);
-				sb.Append(string.Join(", ", Mediator.Model.FindComplexes(i, (string)null, 100).ConvertAll<string>(delegate (OrgComplex j) { return j.ToString(); }).ToArray()));
+				sb.Append(string.Join(", ", Mediator.Model.FindComplexes(i, null, 100).ConvertAll<string>(delegate (OrgComplex j) { return j.ToString(); }).ToArray()));
 				sb.Append(Environment.NewLine);
 				sb.Append(Environment.NewLine);
 			}

@@ -284,8 +284,7 @@ namespace Ixvetra
                 return;
             }
 
-            System.Delegate[] items = ComplexShowing.GetInvocationList();
-            foreach (EventHandler<ComplexEventArgs> item in items) {
+            foreach (EventHandler<ComplexEventArgs> item in ComplexShowing.GetInvocationList()) {
                 // A handler is skipped when its target object is the asking pane, so a pane does
                 // not redisplay the complex it just asked to show. Handlers that are lambdas or
                 // static methods have some other target and are always called.

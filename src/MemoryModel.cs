@@ -245,8 +245,7 @@ namespace Ixvetra
                 {
                     if (!match(link))
                         continue;
-                    OrgComplex complex = converter(link);
-                    complexes.Add(complex);
+                    complexes.Add(converter(link));
                 }
             }
             return complexes;

@@ -61,7 +61,7 @@ namespace Ixvetra
 		
 		static void AppendReached(StringBuilder sb, OrgComplex complex, OrgArrow arrow, int depth, List<OrgComplex> seen)
 		{
-			foreach( OrgComplex i in Mediator.Model.FindComplexes(new OrgStub(complex, arrow), (string)null, 100) )
+			foreach( OrgComplex i in Mediator.Model.FindComplexes(new OrgStub(complex, arrow), null, 100) )
 			{
 				if( seen.Contains(i) )
 					continue;

@@ -142,8 +142,7 @@ namespace Ixvetra
 
 		private void textBox_KeyDown(Object sender, KeyEventArgs e)
 		{
-			Keys key = e.KeyData;
-			switch (key)
+			switch (e.KeyData)
 			{
 			// Return rebuilds the tree from the clause typed in the text box; other keys pass
 			// through to the text box.
@@ -500,8 +499,7 @@ namespace Ixvetra
 
 		private void treeView_KeyDown(Object sender, KeyEventArgs e)
 		{
-			Keys key = e.KeyData;
-			switch (key)
+			switch (e.KeyData)
 			{
 			case Keys.Insert:
 				this.InsertFunction.Call();

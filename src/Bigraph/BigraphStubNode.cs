@@ -141,7 +141,7 @@ namespace Ixvetra.Bigraph
                 return;
             }
 
-            foreach (OrgComplex complex in StubNavigator.Navigate(Mediator.Model, Stubs, null, 20))
+            foreach (OrgComplex complex in StubNavigator.Navigate(Mediator.Model, Stubs, null, MaxSubitems))
             {
                 AddOut(complex);
             }

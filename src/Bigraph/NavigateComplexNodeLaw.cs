@@ -46,8 +46,7 @@ namespace Ixvetra.Bigraph
 			
 			// The search runs again on the current text at accept time. Every arrow still
 			// matching, up to MaxSubitems, gets a stub, not only the highlighted one.
-			IList list= GetDynamicSource(this, control.Text);
-			foreach( OrgArrow i in list )
+			foreach( OrgArrow i in GetDynamicSource(this, control.Text) )
 			{
 				node.AddOut(new OrgStub(node.Complex, i));
 			}

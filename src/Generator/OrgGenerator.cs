@@ -143,9 +143,7 @@ namespace Ixvetra.Generator
         /// </summary>
         private void CloseTextWriter()
         {
-            TextWriter writer = textWriters.Pop();
-            
-            writer.Close();
+            textWriters.Pop().Close();
             
             console.WriteLine("Ok");
         }
@@ -199,7 +197,6 @@ namespace Ixvetra.Generator
                 {
                     AstNonTerminal parameter = (AstNonTerminal)node;
 
-                    string type = parameter.FindValue("Type");
                     string variable = parameter.FindValue("Variable");
                     object value = null;
                     
@@ -461,7 +458,7 @@ namespace Ixvetra.Generator
             
             if (result == null)
             {
-                throw new Exception(string.Format("Can't process variable or constant", new object[0]));
+                throw new Exception("Can't process variable or constant");
             }
 
             return result;

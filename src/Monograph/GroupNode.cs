@@ -88,7 +88,7 @@ namespace Ixvetra.Monograph
                 var rectangle = GraphTextNode.GetClientRectangle(X, Y, PostfuseView.FocusMargin * 4, PostfuseView.FocusMargin * 4);
                 foreach (MonographNode node in nodes)
                 {
-                    rectangle = Rectangle.Union(rectangle, ((PostfuseItem)node).ClientRectangle);
+                    rectangle = Rectangle.Union(rectangle, node.ClientRectangle);
                 }
                 // The padding is 2 × FocusMargin on each side. For example, a margin of 3 grows
                 // the box by 6 on every side.
